@@ -1,0 +1,640 @@
+/*
+ * STAND-IN, not the instrument maker's driver: the common core of the three stand-in drivers
+ * of stubs/ (KE622X_32.dll, KE6485_32.dll and Ke24xx_32.dll, each built as "<name>.so") and
+ * of the plain simulated instrument behind them. No real instrument or bus is reached.
+ * Written from what the wrappers call, not from the maker's code or headers.
+ *
+ * Each driver file defines PREFIX (its entry point prefix), IVI for the two IVI drivers, the
+ * attribute ids it uses, then includes this file once and defines its Model M at the end.
+ * Sessions, VISA resource names, the devices (one per resource name, living as long as the
+ * process), error texts, the attribute store, the SCPI command store and, for the IVI
+ * drivers, the entry points that both share, are here.
+ */
+#include <ctype.h>
+#include <math.h>
+#include <pthread.h>
+#include <stdarg.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <strings.h>
+#include <time.h>
+#include <unistd.h>
+
+#define API __attribute__((visibility("default")))
+#define U __attribute__((unused))
+#define CAT2(a, b) a##_##b
+#define CAT(a, b) CAT2(a, b)
+#define P(name) CAT(PREFIX, name)
+
+/* VISA status codes */
+#define VI_ERROR_INV_OBJECT ((int)0xBFFF000E)
+#define VI_ERROR_RSRC_NFOUND ((int)0xBFFF0011)
+#define VI_ERROR_TMO ((int)0xBFFF0015)
+/* IVI-style status codes of the stand-ins */
+#define IVI_ERROR_INVALID_ATTRIBUTE ((int)0xBFFA000C)
+#define IVI_ERROR_ATTR_NOT_WRITEABLE ((int)0xBFFA000D)
+#define IVI_ERROR_ATTR_NOT_READABLE ((int)0xBFFA000E)
+#define IVI_ERROR_INVALID_PARAMETER ((int)0xBFFA000F)
+#define IVI_ERROR_INVALID_VALUE ((int)0xBFFA0010)
+#define IVI_ERROR_TYPES_DO_NOT_MATCH ((int)0xBFFA0015)
+#define IVI_ERROR_BAD_OPTION_NAME ((int)0xBFFA0018)
+#define IVI_ERROR_BAD_OPTION_VALUE ((int)0xBFFA0019)
+#define IVI_ERROR_FAIL_ID_QUERY ((int)0xBFFA001A)
+#define IVI_ERROR_NOT_INITIATED ((int)0xBFFA2001)
+#define IVI_ERROR_MAX_TIME_EXCEEDED ((int)0xBFFA2003)
+#define IVI_ERROR_NOT_WAITING ((int)0xBFFA2004)
+#define IVI_ERROR_NO_READINGS ((int)0xBFFA2005)
+
+typedef struct { int code; const char *text; } Text;
+static const Text common_texts[] = {
+	{0, "No error"},
+	{VI_ERROR_INV_OBJECT, "Invalid session handle"},
+	{VI_ERROR_RSRC_NFOUND, "Insufficient location information or resource not present in the system"},
+	{VI_ERROR_TMO, "Timeout expired before operation completed"},
+	{IVI_ERROR_INVALID_ATTRIBUTE, "Attribute ID not recognized"},
+	{IVI_ERROR_ATTR_NOT_WRITEABLE, "Attribute is read-only"},
+	{IVI_ERROR_ATTR_NOT_READABLE, "Attribute is write-only"},
+	{IVI_ERROR_INVALID_PARAMETER, "Invalid parameter"},
+	{IVI_ERROR_INVALID_VALUE, "Invalid value for parameter or property"},
+	{IVI_ERROR_TYPES_DO_NOT_MATCH, "Attribute type does not match the function's type"},
+	{IVI_ERROR_BAD_OPTION_NAME, "Unknown option name in the option string"},
+	{IVI_ERROR_BAD_OPTION_VALUE, "Invalid option value in the option string"},
+	{IVI_ERROR_FAIL_ID_QUERY, "Instrument ID query failed"},
+	{IVI_ERROR_NOT_INITIATED, "No measurement has been initiated"},
+	{IVI_ERROR_MAX_TIME_EXCEEDED, "Maximum time exceeded before the operation completed"},
+	{IVI_ERROR_NOT_WAITING, "The instrument is not waiting for a software trigger"},
+	{IVI_ERROR_NO_READINGS, "No readings are available"},
+};
+
+/* One stored value: numbers (int, real, boolean, session) in d, strings in s. */
+typedef struct { double d; char *s; } Val;
+/*
+ * One attribute: type i(nt32) d(ouble) b(oolean) s(tring) p (session); kind v (stored,
+ * read-write), k (constant, read-only), c (computed when read), a (acts when set), o (an
+ * inherent option of the session), x (a plain field of the instrument, not an attribute).
+ * Numbers outside lo..hi fail with RangeCheck on; sentinels -1..-3 pass where sent is set.
+ * A list either names the accepted values (coerce 0) or ranges that a value goes up to (1).
+ */
+#define END 1e300 /* ends a list of values */
+typedef struct {
+	int id; char type, kind, sent, coerce; double def, lo, hi; const double *list; const char *sdef;
+} Attr;
+
+#define NRD 4096
+#define NEQ 32
+typedef struct Dev {
+	struct Dev *next, *remote;
+	char name[96];
+	int vsession;
+	Val *v, *setup[5];
+	int nscpi; char **key, **val;  /* SCPI settings: header and value */
+	char out[8192];                /* answers waiting to be read */
+	int neq, eq[NEQ]; char eqt[NEQ][80]; /* SCPI error queue */
+	int reg[4][3], sre, esr;       /* standard, measurement, operation, questionable: cond, event, enable */
+	unsigned srq; int srqon, opc;
+	double rd[NRD][4]; int nrd, state; /* last acquisition; state 0 idle, 1 waiting trigger, 2 done */
+	double buf[NRD][4]; int nbuf;
+	double t0;
+	int poweron;
+} Dev;
+
+typedef struct Sess {
+	struct Sess *next; intptr_t h; Dev *d;
+	int code; char err[256];
+	double opt[6]; char *setup;   /* RangeCheck, QueryInstrStatus, Cache, Simulate, RecordCoercions, InterchangeCheck */
+	int nco; char co[16][160];    /* coercion records */
+	int niw; char iw[16][160];    /* interchange warnings */
+	int nseen, seen[64];          /* attributes already warned of */
+} Sess;
+
+typedef struct {
+	const char *model;  /* the model field that the ID query checks */
+	const char *idn;    /* the instrument's *IDN? answer */
+	const Attr *at; int nat;
+	const Text *texts;  /* the driver's own status texts, ended by a NULL text */
+	void (*reset)(Dev *d); /* the driver's part of the power-on state, or NULL */
+	/* the driver's own SCPI commands and queries (hdr ends in '?'); 1 when handled */
+	int (*command)(Dev *d, const char *hdr, const char *arg, char *ans);
+	/* computed and action attributes: get (set 0) or set (set 1) */
+	int (*special)(Sess *s, const Attr *a, int set, Val *v);
+	double (*measure)(Sess *s, Dev *d, int i, double *rd); /* one reading of an acquisition */
+	unsigned (*events)(Dev *d); /* the SRQ conditions that hold now */
+	int nsetup;
+} Model;
+static const Model M;
+
+static pthread_mutex_t mu = PTHREAD_MUTEX_INITIALIZER;
+static void unlock_(int *p) { (void)p; pthread_mutex_unlock(&mu); }
+static int lock_(void) { pthread_mutex_lock(&mu); return 0; }
+/* Holds the one mutex of the driver until the end of the enclosing block. */
+#define GUARD int guard_ __attribute__((cleanup(unlock_), unused)) = lock_()
+
+static Dev *devs;
+static Sess *sessions;
+static intptr_t lasth;
+static __thread int tcode;
+static __thread char terr[256];
+
+static double now(void)
+{
+	struct timespec t;
+	clock_gettime(CLOCK_MONOTONIC, &t);
+	return t.tv_sec + t.tv_nsec * 1e-9;
+}
+
+static const char *status_text(int code)
+{
+	for (size_t i = 0; i < sizeof common_texts / sizeof *common_texts; i++)
+		if (common_texts[i].code == code) return common_texts[i].text;
+	for (const Text *t = M.texts; t && t->text; t++)
+		if (t->code == code) return t->text;
+	return "Unknown status code";
+}
+
+/* Records code with its text and a detail for the session, or for the thread without one. */
+static int fail(Sess *s, int code, const char *fmt, ...)
+{
+	char det[200] = "";
+	va_list ap;
+	va_start(ap, fmt);
+	vsnprintf(det, sizeof det, fmt, ap);
+	va_end(ap);
+	char *dst = s ? s->err : terr;
+	snprintf(dst, 256, "%s%s%s", status_text(code), det[0] ? ": " : "", det);
+	if (s) s->code = code; else tcode = code;
+	return code;
+}
+
+static Sess *find(intptr_t h)
+{
+	for (Sess *s = sessions; s && h; s = s->next)
+		if (s->h == h) return s;
+	return NULL;
+}
+
+/* Opens the block of an entry point: the mutex held, s the session, d its device. */
+#define SESSION(h) GUARD; Sess *s = find(h); if (!s) return fail(NULL, VI_ERROR_INV_OBJECT, "%ld", (long)(h)); Dev *d U = s->d
+
+static int alldigits(const char *p, int empty_ok)
+{
+	if (!*p) return empty_ok;
+	for (; *p; p++) if (!isdigit((unsigned char)*p)) return 0;
+	return 1;
+}
+
+/* Checks a VISA resource name and writes its canonical form to key; 0 when it is malformed. */
+static int parse_rsrc(const char *r, char *key, size_t n)
+{
+	char u[96], *f[8];
+	int nf = 0;
+	if (!r || strlen(r) >= sizeof u) return 0;
+	for (int i = 0; (u[i] = toupper((unsigned char)r[i])); i++) ;
+	for (char *p = u; nf < 8; ) {
+		f[nf++] = p;
+		char *q = strstr(p, "::");
+		if (!q) break;
+		*q = 0; p = q + 2;
+	}
+	for (int i = 0; i < nf; i++) if (!*f[i]) return 0;
+	int instr = nf > 1 && !strcmp(f[nf - 1], "INSTR");
+	nf -= instr;
+	const char *kinds[] = {"GPIB", "ASRL", "TCPIP", "USB"};
+	int k = 0;
+	while (k < 4 && strncmp(f[0], kinds[k], strlen(kinds[k]))) k++;
+	if (k == 4) return 0;
+	const char *board = f[0] + strlen(kinds[k]);
+	if (!alldigits(board, k != 1)) return 0;
+	int ok = k == 0 ? (nf == 2 || nf == 3) && alldigits(f[1], 0) && atoi(f[1]) <= 30 && (nf == 2 || alldigits(f[2], 0))
+		: k == 1 ? nf == 1
+		: k == 2 ? nf == 2
+		: instr && (nf == 4 || nf == 5);
+	if (!ok) return 0;
+	int len = snprintf(key, n, "%s%d", kinds[k], atoi(board));
+	for (int i = 1; i < nf; i++) len += snprintf(key + len, n - len, "::%s", f[i]);
+	return 1;
+}
+
+static int attr_index(int id)
+{
+	for (int i = 0; i < M.nat; i++)
+		if (M.at[i].id == id) return i;
+	return -1;
+}
+static U const Attr *attr(int id) { int i = attr_index(id); return i < 0 ? NULL : &M.at[i]; }
+static U double G(Dev *d, int id) { return d->v[attr_index(id)].d; }
+static U const char *GS(Dev *d, int id) { const char *p = d->v[attr_index(id)].s; return p ? p : ""; }
+static U void put(Dev *d, int id, double x) { d->v[attr_index(id)].d = x; }
+static U void puts_(Dev *d, int id, const char *str)
+{
+	Val *v = &d->v[attr_index(id)];
+	free(v->s);
+	v->s = strdup(str ? str : "");
+}
+
+static void store_free(Val *v)
+{
+	for (int i = 0; v && i < M.nat; i++) free(v[i].s);
+	free(v);
+}
+static Val *store_copy(const Val *from)
+{
+	Val *v = calloc(M.nat ? M.nat : 1, sizeof *v);
+	for (int i = 0; i < M.nat; i++) {
+		v[i].d = from ? from[i].d : M.at[i].def;
+		const char *str = from ? from[i].s : M.at[i].sdef;
+		v[i].s = str ? strdup(str) : NULL;
+	}
+	return v;
+}
+
+static void scpi_clear(Dev *d)
+{
+	for (int i = 0; i < d->nscpi; i++) { free(d->key[i]); free(d->val[i]); }
+	d->nscpi = 0;
+}
+static void scpi_put(Dev *d, const char *k, const char *v)
+{
+	for (int i = 0; i < d->nscpi; i++)
+		if (!strcmp(d->key[i], k)) { free(d->val[i]); d->val[i] = strdup(v); return; }
+	d->key = realloc(d->key, (d->nscpi + 1) * sizeof *d->key);
+	d->val = realloc(d->val, (d->nscpi + 1) * sizeof *d->val);
+	d->key[d->nscpi] = strdup(k);
+	d->val[d->nscpi++] = strdup(v);
+}
+static const char *scpi_val(Dev *d, const char *k)
+{
+	for (int i = 0; i < d->nscpi; i++)
+		if (!strcmp(d->key[i], k)) return d->val[i];
+	return NULL;
+}
+
+static void say(Dev *d, const char *fmt, ...)
+{
+	size_t len = strlen(d->out);
+	va_list ap;
+	va_start(ap, fmt);
+	vsnprintf(d->out + len, sizeof d->out - len - 1, fmt, ap);
+	va_end(ap);
+	strcat(d->out, "\n");
+}
+
+static void push_err(Dev *d, int code, const char *text)
+{
+	if (d->neq == NEQ) return;
+	d->eq[d->neq] = code;
+	snprintf(d->eqt[d->neq++], 80, "%s", text);
+	d->reg[0][1] |= code <= -100 && code > -200 ? 32 : code <= -200 && code > -300 ? 16 : code <= -400 ? 4 : 8;
+}
+/* Takes the oldest entry of the error queue, or 0 "No error". */
+static int pop_err(Dev *d, char *text, size_t n)
+{
+	int code = d->neq ? d->eq[0] : 0;
+	snprintf(text, n, "%s", d->neq ? d->eqt[0] : "No error");
+	if (d->neq) {
+		memmove(d->eq, d->eq + 1, (d->neq - 1) * sizeof *d->eq);
+		memmove(d->eqt, d->eqt + 1, (d->neq - 1) * sizeof *d->eqt);
+		d->neq--;
+	}
+	return code;
+}
+
+static void dev_cls(Dev *d)
+{
+	d->neq = 0;
+	d->esr = 0;
+	for (int r = 0; r < 4; r++) d->reg[r][1] = 0;
+	d->opc = 0;
+}
+
+/* *RST: the settings back to their power-on values, no acquisition. */
+static void dev_reset(Dev *d)
+{
+	store_free(d->v);
+	d->v = store_copy(d->poweron > 0 && d->setup[d->poweron - 1] ? d->setup[d->poweron - 1] : NULL);
+	scpi_clear(d);
+	d->nrd = d->state = 0;
+	d->srqon = 0;
+	d->srq = 0;
+	if (M.reset) M.reset(d);
+}
+
+static Dev *dev_new(const char *name)
+{
+	static int vs = 0x1000;
+	Dev *d = calloc(1, sizeof *d);
+	snprintf(d->name, sizeof d->name, "%s", name);
+	d->vsession = ++vs;
+	d->t0 = now();
+	dev_reset(d);
+	return d;
+}
+
+static Dev *dev_get(const char *key)
+{
+	for (Dev *d = devs; d; d = d->next)
+		if (!strcmp(d->name, key)) return d;
+	Dev *d = dev_new(key);
+	d->next = devs;
+	devs = d;
+	return d;
+}
+
+/* Runs one SCPI program message on the simulated instrument. */
+static void scpi(Dev *d, const char *msg)
+{
+	char *copy = strdup(msg), *save = NULL;
+	for (char *u = strtok_r(copy, ";\r\n", &save); u; u = strtok_r(NULL, ";\r\n", &save)) {
+		while (isspace((unsigned char)*u) || *u == ':') u++;
+		if (!*u) continue;
+		char *arg = u;
+		while (*arg && !isspace((unsigned char)*arg)) { *arg = toupper((unsigned char)*arg); arg++; }
+		if (*arg) *arg++ = 0;
+		while (isspace((unsigned char)*arg)) arg++;
+		for (char *e = arg + strlen(arg); e > arg && isspace((unsigned char)e[-1]); ) *--e = 0;
+		char ans[2048] = "", err[80];
+		size_t n = strlen(u);
+		if (M.command && M.command(d, u, arg, ans)) {
+			if (ans[0]) say(d, "%s", ans);
+		} else if (!strcmp(u, "*IDN?")) say(d, "%s", M.idn);
+		else if (!strcmp(u, "*RST")) dev_reset(d);
+		else if (!strcmp(u, "*CLS")) dev_cls(d);
+		else if (!strcmp(u, "*OPC")) d->esr |= 1;
+		else if (!strcmp(u, "*OPC?")) say(d, "1");
+		else if (!strcmp(u, "*ESR?")) { say(d, "%d", d->esr | d->reg[0][1]); d->esr = d->reg[0][1] = 0; }
+		else if (!strcmp(u, "SYST:ERR?") || !strcmp(u, "SYSTEM:ERROR?")) {
+			int code = pop_err(d, err, sizeof err);
+			say(d, "%d,\"%s\"", code, err);
+		} else if (u[n - 1] == '?') {
+			u[n - 1] = 0;
+			const char *v = scpi_val(d, u);
+			if (v) say(d, "%s", v);
+			else push_err(d, -113, "Undefined header");
+		} else scpi_put(d, u, arg);
+	}
+	free(copy);
+}
+
+/* Hands out the queued answer, at most n-1 bytes and a terminator, or fails with a timeout. */
+static int scpi_read(Sess *s, Dev *d, int n, char *buf, int *nread)
+{
+	if (nread) *nread = 0;
+	if (!d->out[0]) return fail(s, VI_ERROR_TMO, "no answer is waiting to be read");
+	if (n <= 0 || !buf) return fail(s, IVI_ERROR_INVALID_PARAMETER, "buffer size %d", n);
+	int len = strlen(d->out), k = len < n - 1 ? len : n - 1;
+	memcpy(buf, d->out, k);
+	buf[k] = 0;
+	memmove(d->out, d->out + k, len - k + 1);
+	if (nread) *nread = k;
+	return 0;
+}
+
+/* Parses the IVI option string into the session's inherent settings. */
+static int parse_options(Sess *s, const char *opts)
+{
+	static const char *names[] = {"RangeCheck", "QueryInstrStatus", "Cache", "Simulate", "RecordCoercions", "InterchangeCheck"};
+	const char *p = opts ? opts : "";
+	while (*p) {
+		while (*p == ',' || isspace((unsigned char)*p)) p++;
+		if (!*p) break;
+		const char *eq = strchr(p, '=');
+		size_t nl = eq ? (size_t)(eq - p) : strlen(p);
+		while (nl && isspace((unsigned char)p[nl - 1])) nl--;
+		if (!eq) return fail(NULL, IVI_ERROR_BAD_OPTION_VALUE, "%.*s has no value", (int)nl, p);
+		const char *v = eq + 1;
+		while (isspace((unsigned char)*v)) v++;
+		if (nl == 11 && !strncasecmp(p, "DriverSetup", 11)) {
+			free(s->setup);
+			s->setup = strdup(v);
+			break;
+		}
+		int k = 0;
+		while (k < 6 && !(strlen(names[k]) == nl && !strncasecmp(p, names[k], nl))) k++;
+		if (k == 6) return fail(NULL, IVI_ERROR_BAD_OPTION_NAME, "%.*s", (int)nl, p);
+		size_t vl = strcspn(v, ",");
+		while (vl && isspace((unsigned char)v[vl - 1])) vl--;
+		if ((vl == 4 && !strncasecmp(v, "true", 4)) || (vl == 1 && *v == '1')) s->opt[k] = 1;
+		else if ((vl == 5 && !strncasecmp(v, "false", 5)) || (vl == 1 && *v == '0')) s->opt[k] = 0;
+		else return fail(NULL, IVI_ERROR_BAD_OPTION_VALUE, "%s=%.*s", names[k], (int)vl, v);
+		p = v + strcspn(v, ",");
+	}
+	return 0;
+}
+
+/* init, InitWithOptions and Reconnect: a new session on the resource's simulated instrument. */
+static int open_session(const char *rsrc, int idq, int rst, const char *opts, int reconnect, intptr_t *h)
+{
+	GUARD;
+	char key[96];
+	if (h) *h = 0;
+	if (!parse_rsrc(rsrc, key, sizeof key)) return fail(NULL, VI_ERROR_RSRC_NFOUND, "%s", rsrc ? rsrc : "(null)");
+	Sess *s = calloc(1, sizeof *s);
+	s->opt[0] = s->opt[2] = 1;
+	int st = parse_options(s, opts);
+	if (st < 0) { free(s); return st; }
+	Dev *d = dev_get(key);
+	if (!reconnect && rst) { dev_reset(d); dev_cls(d); d->nbuf = 0; d->out[0] = 0; }
+	if (!reconnect && idq && strncmp(strchr(M.idn, ',') + 1, M.model, strlen(M.model))) {
+		free(s);
+		return fail(NULL, IVI_ERROR_FAIL_ID_QUERY, "%s", M.idn);
+	}
+	s->d = d;
+	s->h = ++lasth;
+	s->next = sessions;
+	sessions = s;
+	if (h) *h = s->h;
+	return 0;
+}
+
+API int P(close)(intptr_t h)
+{
+	SESSION(h);
+	for (Sess **p = &sessions; *p; p = &(*p)->next)
+		if (*p == s) { *p = s->next; break; }
+	free(s->setup);
+	free(s);
+	return 0;
+}
+
+#ifdef IVI
+
+/* The IVI inherent option that attribute id stands for, or -1. */
+static int option_index(int id)
+{
+	static const int ids[] = {1050002, 1050003, 1050004, 1050005, 1050006, 1050021};
+	for (int i = 0; i < 6; i++) if (ids[i] == id) return i;
+	return -1;
+}
+
+/* Checks a value for an attribute (range, accepted values) and coerces it; 0 or a failure. */
+static int check(Sess *s, const Attr *a, double *x)
+{
+	if (a->type == 'b') *x = *x != 0;
+	if (a->type == 'i' && *x != floor(*x)) return fail(s, IVI_ERROR_INVALID_VALUE, "%g for attribute %d", *x, a->id);
+	if (a->sent && *x < 0 && *x >= -3 && *x == floor(*x)) return 0;
+	if (!s->opt[0]) return 0;
+	if (a->lo < a->hi && (*x < a->lo || *x > a->hi))
+		return fail(s, IVI_ERROR_INVALID_VALUE, "%g for attribute %d, accepted %g to %g", *x, a->id, a->lo, a->hi);
+	if (!a->list) return 0;
+	const double *l = a->list;
+	while (*l != END && (a->coerce ? fabs(*x) > *l * (1 + 1e-9) : fabs(*x - *l) > 1e-12)) l++;
+	if (*l == END) return fail(s, IVI_ERROR_INVALID_VALUE, "%g for attribute %d", *x, a->id);
+	if (a->coerce && fabs(*x) != *l) {
+		if (s->opt[4] && s->nco < 16)
+			snprintf(s->co[s->nco++], 160, "Attribute %d was coerced from %g to %g", a->id, *x, *l);
+		*x = *l;
+	}
+	return 0;
+}
+
+/* Writes a number into the store under id after checking it. */
+static U int set(Sess *s, int id, double x)
+{
+	const Attr *a = attr(id);
+	int st = check(s, a, &x);
+	if (st < 0) return st;
+	s->d->v[attr_index(id)].d = x;
+	return 0;
+}
+
+static int set_attr(Sess *s, const char *ch, int id, char type, double x, const char *str)
+{
+	const Attr *a = attr(id);
+	(void)ch;
+	if (!a || a->kind == 'x') return fail(s, IVI_ERROR_INVALID_ATTRIBUTE, "%d", id);
+	if (a->type != type) return fail(s, IVI_ERROR_TYPES_DO_NOT_MATCH, "attribute %d", id);
+	if (a->kind == 'k' || a->kind == 'c') return fail(s, IVI_ERROR_ATTR_NOT_WRITEABLE, "attribute %d", id);
+	if (s->opt[5] && id / 1000 == 1150) {
+		int seen = 0;
+		for (int i = 0; i < s->nseen; i++) seen |= s->seen[i] == id;
+		if (!seen && s->nseen < 64 && s->niw < 16) {
+			s->seen[s->nseen++] = id;
+			snprintf(s->iw[s->niw++], 160, "Attribute %d is specific to this instrument", id);
+		}
+	}
+	if (a->kind == 'o') {
+		if (option_index(id) < 0) { free(s->setup); s->setup = strdup(str); }
+		else s->opt[option_index(id)] = x != 0;
+		return 0;
+	}
+	Val v = {x, (char *)str};
+	if (type != 's') {
+		int st = check(s, a, &v.d);
+		if (st < 0) return st;
+	}
+	if (a->kind == 'a' || a->kind == 's') return M.special(s, a, 1, &v);
+	Val *dst = &s->d->v[attr_index(id)];
+	if (type == 's') { free(dst->s); dst->s = strdup(str ? str : ""); }
+	else dst->d = v.d;
+	return 0;
+}
+
+static int get_attr(Sess *s, const char *ch, int id, char type, Val *v)
+{
+	const Attr *a = attr(id);
+	(void)ch;
+	if (!a || a->kind == 'x') return fail(s, IVI_ERROR_INVALID_ATTRIBUTE, "%d", id);
+	if (a->type != type) return fail(s, IVI_ERROR_TYPES_DO_NOT_MATCH, "attribute %d", id);
+	if (a->kind == 'a') return fail(s, IVI_ERROR_ATTR_NOT_READABLE, "attribute %d", id);
+	v->s = NULL;
+	if (a->kind == 'o') {
+		if (option_index(id) < 0) v->s = s->setup ? s->setup : "";
+		else v->d = s->opt[option_index(id)];
+		return 0;
+	}
+	if (a->kind == 'c' || a->kind == 's') return M.special(s, a, 0, v);
+	*v = s->d->v[attr_index(id)];
+	if (!v->s) v->s = "";
+	return 0;
+}
+
+/* Copies text into an IVI string buffer: 0 when it fits, else the size needed. */
+static int ivi_string(const char *text, int size, char *buf)
+{
+	int need = strlen(text) + 1;
+	if (size <= 0 || !buf) return need;
+	snprintf(buf, size, "%s", text);
+	return size < need ? need : 0;
+}
+
+API int P(init)(const char *r, unsigned short idq, unsigned short rst, intptr_t *h) { return open_session(r, idq, rst, NULL, 0, h); }
+API int P(InitWithOptions)(const char *r, unsigned short idq, unsigned short rst, const char *o, intptr_t *h) { return open_session(r, idq, rst, o, 0, h); }
+API int P(Reconnect)(const char *r, intptr_t *h) { return open_session(r, 0, 0, NULL, 1, h); }
+
+API int P(GetError)(intptr_t h, int *code, int size, char *desc)
+{
+	GUARD;
+	Sess *s = find(h);
+	if (code) *code = s ? s->code : tcode;
+	return ivi_string(s ? s->err : terr, size, desc);
+}
+
+API int P(ClearErrorInfo)(intptr_t h)
+{
+	GUARD;
+	Sess *s = find(h);
+	if (!s && h) return fail(NULL, VI_ERROR_INV_OBJECT, "%ld", (long)h);
+	if (s) { s->code = 0; s->err[0] = 0; } else { tcode = 0; terr[0] = 0; }
+	return 0;
+}
+
+API int P(GetAttributeViInt32)(intptr_t h, const char *ch, int id, int *x)
+{
+	SESSION(h);
+	Val v = {0, NULL};
+	int st = get_attr(s, ch, id, 'i', &v);
+	if (st >= 0 && x) *x = (int)v.d;
+	return st;
+}
+API int P(GetAttributeViReal64)(intptr_t h, const char *ch, int id, double *x)
+{
+	SESSION(h);
+	Val v = {0, NULL};
+	int st = get_attr(s, ch, id, 'd', &v);
+	if (st >= 0 && x) *x = v.d;
+	return st;
+}
+API int P(GetAttributeViBoolean)(intptr_t h, const char *ch, int id, unsigned short *x)
+{
+	SESSION(h);
+	Val v = {0, NULL};
+	int st = get_attr(s, ch, id, 'b', &v);
+	if (st >= 0 && x) *x = v.d != 0;
+	return st;
+}
+API int P(GetAttributeViSession)(intptr_t h, const char *ch, int id, intptr_t *x)
+{
+	SESSION(h);
+	Val v = {0, NULL};
+	int st = get_attr(s, ch, id, 'p', &v);
+	if (st >= 0 && x) *x = (intptr_t)v.d;
+	return st;
+}
+API int P(GetAttributeViString)(intptr_t h, const char *ch, int id, int size, char *x)
+{
+	SESSION(h);
+	Val v = {0, NULL};
+	int st = get_attr(s, ch, id, 's', &v);
+	return st < 0 ? st : ivi_string(v.s ? v.s : "", size, x);
+}
+API int P(SetAttributeViInt32)(intptr_t h, const char *ch, int id, int x) { SESSION(h); return set_attr(s, ch, id, 'i', x, NULL); }
+API int P(SetAttributeViReal64)(intptr_t h, const char *ch, int id, double x) { SESSION(h); return set_attr(s, ch, id, 'd', x, NULL); }
+API int P(SetAttributeViBoolean)(intptr_t h, const char *ch, int id, unsigned short x) { SESSION(h); return set_attr(s, ch, id, 'b', x, NULL); }
+API int P(SetAttributeViSession)(intptr_t h, const char *ch, int id, intptr_t x) { SESSION(h); return set_attr(s, ch, id, 'p', (double)x, NULL); }
+API int P(SetAttributeViString)(intptr_t h, const char *ch, int id, const char *x) { SESSION(h); return set_attr(s, ch, id, 's', 0, x ? x : ""); }
+
+#endif
+
+API int P(WriteInstrData)(intptr_t h, const char *cmd)
+{
+	SESSION(h);
+	scpi(d, cmd ? cmd : "");
+	return 0;
+}
+
+API int P(ReadInstrData)(intptr_t h, int n, char *buf, int *nread)
+{
+	SESSION(h);
+	return scpi_read(s, d, n, buf, nread);
+}
