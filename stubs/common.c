@@ -87,6 +87,8 @@ typedef struct {
 typedef struct Dev {
 	struct Dev *next, *remote;
 	char name[96];
+	const char *idn;
+	int (*command)(struct Dev *d, const char *hdr, const char *arg, char *ans);
 	int vsession;
 	Val *v, *setup[5];
 	int nscpi; char **key, **val;  /* SCPI settings: header and value */
@@ -97,7 +99,7 @@ typedef struct Dev {
 	double rd[NRD][4]; int nrd, state; /* last acquisition; state 0 idle, 1 waiting trigger, 2 done */
 	double buf[NRD][4]; int nbuf;
 	double t0;
-	int poweron;
+	int poweron; /* the setup recalled at power-on, plus one; 0 for the defaults */
 } Dev;
 
 typedef struct Sess {
@@ -119,7 +121,7 @@ typedef struct {
 	int (*command)(Dev *d, const char *hdr, const char *arg, char *ans);
 	/* computed and action attributes: get (set 0) or set (set 1) */
 	int (*special)(Sess *s, const Attr *a, int set, Val *v);
-	double (*measure)(Sess *s, Dev *d, int i, double *rd); /* one reading of an acquisition */
+	void (*acquire)(Sess *s, Dev *d); /* fills rd and nrd: reading, time, source, flags */
 	unsigned (*events)(Dev *d); /* the SRQ conditions that hold now */
 	int nsetup;
 } Model;
@@ -312,12 +314,25 @@ static void dev_cls(Dev *d)
 static void dev_reset(Dev *d)
 {
 	store_free(d->v);
-	d->v = store_copy(d->poweron > 0 && d->setup[d->poweron - 1] ? d->setup[d->poweron - 1] : NULL);
+	d->v = store_copy(NULL);
 	scpi_clear(d);
 	d->nrd = d->state = 0;
 	d->srqon = 0;
 	d->srq = 0;
 	if (M.reset) M.reset(d);
+}
+
+/* The state that init with Reset_Device and a power cycle give. */
+static void power_on(Dev *d)
+{
+	dev_reset(d);
+	if (d->poweron && d->setup[d->poweron - 1]) {
+		store_free(d->v);
+		d->v = store_copy(d->setup[d->poweron - 1]);
+	}
+	dev_cls(d);
+	d->nbuf = 0;
+	d->out[0] = 0;
 }
 
 static Dev *dev_new(const char *name)
@@ -327,6 +342,8 @@ static Dev *dev_new(const char *name)
 	snprintf(d->name, sizeof d->name, "%s", name);
 	d->vsession = ++vs;
 	d->t0 = now();
+	d->idn = M.idn;
+	d->command = M.command;
 	dev_reset(d);
 	return d;
 }
@@ -355,9 +372,9 @@ static void scpi(Dev *d, const char *msg)
 		for (char *e = arg + strlen(arg); e > arg && isspace((unsigned char)e[-1]); ) *--e = 0;
 		char ans[2048] = "", err[80];
 		size_t n = strlen(u);
-		if (M.command && M.command(d, u, arg, ans)) {
+		if (d->command && d->command(d, u, arg, ans)) {
 			if (ans[0]) say(d, "%s", ans);
-		} else if (!strcmp(u, "*IDN?")) say(d, "%s", M.idn);
+		} else if (!strcmp(u, "*IDN?")) say(d, "%s", d->idn);
 		else if (!strcmp(u, "*RST")) dev_reset(d);
 		else if (!strcmp(u, "*CLS")) dev_cls(d);
 		else if (!strcmp(u, "*OPC")) d->esr |= 1;
@@ -434,7 +451,7 @@ static int open_session(const char *rsrc, int idq, int rst, const char *opts, in
 	int st = parse_options(s, opts);
 	if (st < 0) { free(s); return st; }
 	Dev *d = dev_get(key);
-	if (!reconnect && rst) { dev_reset(d); dev_cls(d); d->nbuf = 0; d->out[0] = 0; }
+	if (!reconnect && rst) power_on(d);
 	if (!reconnect && idq && strncmp(strchr(M.idn, ',') + 1, M.model, strlen(M.model))) {
 		free(s);
 		return fail(NULL, IVI_ERROR_FAIL_ID_QUERY, "%s", M.idn);
@@ -638,3 +655,351 @@ API int P(ReadInstrData)(intptr_t h, int n, char *buf, int *nread)
 	SESSION(h);
 	return scpi_read(s, d, n, buf, nread);
 }
+
+#ifdef IVI
+
+typedef struct { int id; double x; } IdVal;
+/* Checks every value first, then writes them all: a Configure call sets all or nothing. */
+static int setn(Sess *s, int n, IdVal *p)
+{
+	for (int i = 0; i < n; i++) {
+		int st = check(s, attr(p[i].id), &p[i].x);
+		if (st < 0) return st;
+	}
+	for (int i = 0; i < n; i++) put(s->d, p[i].id, p[i].x);
+	return 0;
+}
+#define SETS(s, ...) setn(s, sizeof((IdVal[]){__VA_ARGS__}) / sizeof(IdVal), (IdVal[]){__VA_ARGS__})
+
+#define OVER_RANGE 9.9e37
+enum { F_COMPLIANCE = 1, F_OVERFLOW = 2 };
+
+static int stb(Dev *d)
+{
+	int b = (d->reg[1][1] & (int)G(d, MeasurementEventEnableRegister) ? 1 : 0)
+		| (d->neq ? 4 : 0)
+		| (d->reg[3][1] & (int)G(d, QuestionableEventEnableRegister) ? 8 : 0)
+		| (d->out[0] ? 16 : 0)
+		| ((d->esr | d->reg[0][1]) & (int)G(d, StandardEventEnableRegister) ? 32 : 0)
+		| (d->reg[2][1] & (int)G(d, OperationEventEnableRegister) ? 128 : 0);
+	return b | (b & (int)G(d, ServiceRequestEnableRegister) ? 64 : 0);
+}
+
+/* Latches the measurement and operation conditions into their event registers. */
+static void conditions(Dev *d, int meas)
+{
+	int comp = 0, over = 0;
+	for (int i = 0; i < d->nrd; i++) {
+		comp |= (int)d->rd[i][3] & F_COMPLIANCE;
+		over |= (int)d->rd[i][3] & F_OVERFLOW;
+	}
+	d->reg[1][0] = meas | (d->nrd ? 64 : 0) | (over ? 128 : 0) | (d->nbuf ? 256 : 0)
+		| (d->nbuf >= (int)G(d, BufSize) ? 512 : 0) | (comp ? 16384 : 0);
+	d->reg[2][0] = d->state == 1 ? 32 : 1024;
+	for (int r = 1; r < 3; r++) d->reg[r][1] |= d->reg[r][0];
+}
+
+/* Takes the readings of one acquisition and feeds the buffer when it is enabled. */
+static void acquire(Sess *s)
+{
+	Dev *d = s->d;
+	double t = now() - d->t0;
+	d->nrd = 0;
+	M.acquire(s, d);
+	for (int i = 0; i < d->nrd; i++) {
+		d->rd[i][1] += t;
+		if (G(d, BufDataControl) && d->nbuf < (int)G(d, BufSize) && d->nbuf < NRD)
+			memcpy(d->buf[d->nbuf++], d->rd[i], sizeof d->rd[i]);
+	}
+	d->state = 2;
+	conditions(d, 0);
+}
+
+/* The number of readings that TriggerCount and SampleCount ask for. */
+static U int point_count(Dev *d)
+{
+	long n = (long)(G(d, TriggerCount) < 1 ? 1 : G(d, TriggerCount)) * (long)(G(d, SampleCount) < 1 ? 1 : G(d, SampleCount));
+	return n > NRD ? NRD : (int)n;
+}
+
+static int wait_done(intptr_t h, Sess **ps, int max_ms)
+{
+	Dev *d = (*ps)->d;
+	double end = now() + max_ms / 1000.0;
+	while (d->state == 1 && (max_ms < 0 || now() < end)) {
+		pthread_mutex_unlock(&mu);
+		usleep(1000);
+		pthread_mutex_lock(&mu);
+	}
+	if (!(*ps = find(h))) return fail(NULL, VI_ERROR_INV_OBJECT, "%ld", (long)h);
+	if (d->state == 0) return fail(*ps, IVI_ERROR_NOT_INITIATED, "fetch without Initiate, or after Abort");
+	if (d->state == 1) return fail(*ps, IVI_ERROR_MAX_TIME_EXCEEDED, "no software trigger came within %d ms", max_ms);
+	return 0;
+}
+
+static int initiate(Sess *s)
+{
+	if ((int)G(s->d, TriggerSource) == SoftwareTrig) { s->d->state = 1; s->d->nrd = 0; conditions(s->d, 0); }
+	else acquire(s);
+	return 0;
+}
+
+static int fetch_points(intptr_t h, Sess *s, int max, int size, double *arr, int *n)
+{
+	int st = wait_done(h, &s, max);
+	if (n) *n = 0;
+	if (st < 0) return st;
+	int k = s->d->nrd < size ? s->d->nrd : size;
+	for (int i = 0; i < k && arr; i++) arr[i] = s->d->rd[i][0];
+	if (n) *n = k;
+	return 0;
+}
+
+static int fetch_chars(intptr_t h, Sess *s, int max, int size, char *buf, int *n)
+{
+	int st = wait_done(h, &s, max), len = 0, k = 0;
+	if (n) *n = 0;
+	if (st < 0) return st;
+	if (!buf || size <= 0) return fail(s, IVI_ERROR_INVALID_PARAMETER, "Array_Size %d", size);
+	buf[0] = 0;
+	for (; k < s->d->nrd; k++) {
+		char one[40];
+		int l = snprintf(one, sizeof one, "%s%.10g", k ? "," : "", s->d->rd[k][0]);
+		if (len + l + 1 > size) break;
+		memcpy(buf + len, one, l + 1);
+		len += l;
+	}
+	if (n) *n = k;
+	return 0;
+}
+
+API int P(Initiate)(intptr_t h) { SESSION(h); return initiate(s); }
+API int P(SendSoftwareTrigger)(intptr_t h)
+{
+	SESSION(h);
+	if (d->state != 1) return fail(s, IVI_ERROR_NOT_WAITING, "trigger source is not the software trigger, or nothing is initiated");
+	acquire(s);
+	return 0;
+}
+API int P(Abort)(intptr_t h) { SESSION(h); d->state = d->nrd = 0; conditions(d, 0); return 0; }
+API int P(FetchMultiPoint)(intptr_t h, int max, int size, double *arr, int *n) { SESSION(h); return fetch_points(h, s, max, size, arr, n); }
+API int P(FetchMultiPointChar)(intptr_t h, int max, int size, char *buf, int *n) { SESSION(h); return fetch_chars(h, s, max, size, buf, n); }
+API int P(ReadMultiPoint)(intptr_t h, int max, int size, double *arr, int *n) { SESSION(h); initiate(s); return fetch_points(h, s, max, size, arr, n); }
+API int P(ReadMultiPointChar)(intptr_t h, int max, int size, char *buf, int *n) { SESSION(h); initiate(s); return fetch_chars(h, s, max, size, buf, n); }
+
+API int P(IsOverRange)(intptr_t h, double x, unsigned short *over)
+{
+	SESSION(h);
+	double r = G(d, Range);
+	if (over) *over = fabs(x) >= OVER_RANGE || (r > 0 && fabs(x) > r);
+	return 0;
+}
+
+/* Mean, minimum, maximum, standard deviation or peak-to-peak of the last readings. */
+API int P(FetchStatistics)(intptr_t h, int max, double *data)
+{
+	SESSION(h);
+	int st = wait_done(h, &s, max);
+	if (st < 0) return st;
+	int n = s->d->nrd;
+	if (!n) return fail(s, IVI_ERROR_NO_READINGS, "the acquisition holds no readings");
+	double sum = 0, sq = 0, lo = INFINITY, hi = -INFINITY;
+	for (int i = 0; i < n; i++) {
+		double x = s->d->rd[i][0];
+		sum += x;
+		lo = fmin(lo, x);
+		hi = fmax(hi, x);
+	}
+	double mean = sum / n;
+	for (int i = 0; i < n; i++) sq += (s->d->rd[i][0] - mean) * (s->d->rd[i][0] - mean);
+	double r[] = {mean, lo, hi, n > 1 ? sqrt(sq / (n - 1)) : 0, hi - lo};
+	int f = (int)G(s->d, BufStatisticsFormat);
+	if (data) *data = r[f >= 0 && f < 5 ? f : 0];
+	return 0;
+}
+
+API int P(ConfigureTrigger)(intptr_t h, int src, double delay) { SESSION(h); return SETS(s, {TriggerSource, src}, {TriggerDelay, delay}); }
+API int P(ConfigureArmLayer)(intptr_t h, int count, int src, double timer, int bypass, int in, int out, int output)
+{
+	SESSION(h);
+	return SETS(s, {ArmCount, count}, {ArmSource, src}, {ArmTimer, timer}, {ArmTlinkBypass, bypass}, {ArmIlin, in}, {ArmOlin, out}, {ArmOutput, output});
+}
+API int P(ConfigureTriggerLayer)(intptr_t h, int count, int src, double delay, int bypass, int in, int out, int output)
+{
+	SESSION(h);
+	return SETS(s, {TrigCount, count}, {TrigSource, src}, {TrigDelay, delay}, {TrigTlinkBypass, bypass}, {TrigIlin, in}, {TrigOlin, out}, {TrigOutput, output});
+}
+API int P(ConfigureMultiPoint)(intptr_t h, int tc, int sc, int strig, double interval)
+{
+	SESSION(h);
+	return SETS(s, {TriggerCount, tc}, {SampleCount, sc}, {SampleTrigger, strig}, {SampleInterval, interval});
+}
+API int P(ConfigureMeasCompleteDest)(intptr_t h, int dest) { SESSION(h); return SETS(s, {MeasCompleteDest, dest}); }
+API int P(ConfigureStatistics)(intptr_t h, int f) { SESSION(h); return SETS(s, {BufStatisticsFormat, f}); }
+API int P(ConfigureBuffer)(intptr_t h, int elements, int format, int size, int ts)
+{
+	SESSION(h);
+	return SETS(s, {BufElements, elements}, {BufDataFormat, format}, {BufSize, size}, {BufTimestampForm, ts});
+}
+API int P(ClearBuffer)(intptr_t h) { SESSION(h); d->nbuf = 0; return 0; }
+API int P(EnableBuffer)(intptr_t h, unsigned short on) { SESSION(h); return SETS(s, {BufDataControl, on != 0}); }
+API int P(ConfigurePowerLineFrequency)(intptr_t h, double f) { SESSION(h); return SETS(s, {PowerlineFreq, f}); }
+API int P(ConfigureApertureTimeInfo)(intptr_t h, double t, int unit) { SESSION(h); return SETS(s, {ApertureTime, t}, {ApertureTimeUnits, unit}); }
+API int P(GetApertureTimeInfo)(intptr_t h, double *t, int *unit)
+{
+	SESSION(h);
+	if (t) *t = G(d, ApertureTime);
+	if (unit) *unit = (int)G(d, ApertureTimeUnits);
+	return 0;
+}
+API int P(ConfigureMath)(intptr_t h, int f, unsigned short on) { SESSION(h); return SETS(s, {MathFunction, f}, {MathEnabled, on}); }
+API int P(ConfigureMathMXB)(intptr_t h, double m, double b) { SESSION(h); return SETS(s, {MxbMFactor, m}, {MxbBOffset, b}); }
+API int P(ConfigureSRQEvents)(intptr_t h, unsigned cond) { SESSION(h); d->srq = cond; return 0; }
+API int P(Spoll)(intptr_t h, unsigned short *srq)
+{
+	SESSION(h);
+	if (srq) *srq = d->srqon && (M.events(d) & d->srq);
+	return 0;
+}
+API int P(GetBufferInfo)(intptr_t h, int *ts, int *count)
+{
+	SESSION(h);
+	if (ts) *ts = (int)G(d, BufTimestampForm);
+	if (count) *count = d->nbuf;
+	return 0;
+}
+
+static int save_setup(Sess *s, int n)
+{
+	if (n < 0 || n >= M.nsetup) return fail(s, IVI_ERROR_INVALID_VALUE, "setup %d, accepted 0 to %d", n, M.nsetup - 1);
+	store_free(s->d->setup[n]);
+	s->d->setup[n] = store_copy(s->d->v);
+	return 0;
+}
+static int recall_setup(Sess *s, int n)
+{
+	if (n < 0 && n >= -2) { dev_reset(s->d); return 0; }
+	if (n < 0 || n >= M.nsetup) return fail(s, IVI_ERROR_INVALID_VALUE, "setup %d, accepted 0 to %d", n, M.nsetup - 1);
+	if (!s->d->setup[n]) return fail(s, IVI_ERROR_INVALID_VALUE, "setup %d holds nothing", n);
+	store_free(s->d->v);
+	s->d->v = store_copy(s->d->setup[n]);
+	return 0;
+}
+API int P(SaveSetup)(intptr_t h, int n) { SESSION(h); return save_setup(s, n); }
+API int P(RecallSetup)(intptr_t h, int n) { SESSION(h); return recall_setup(s, n); }
+static int select_poweron(Sess *s, int n)
+{
+	if (n >= M.nsetup || n < -2) return fail(s, IVI_ERROR_INVALID_VALUE, "setup %d, accepted 0 to %d", n, M.nsetup - 1);
+	s->d->poweron = n < 0 ? 0 : n + 1;
+	return 0;
+}
+API int P(SelectPowerOnSetup)(intptr_t h, int n) { SESSION(h); return select_poweron(s, n); }
+
+API int P(reset)(intptr_t h) { SESSION(h); dev_reset(d); return 0; }
+API int P(ResetWithDefaults)(intptr_t h) { SESSION(h); dev_reset(d); return 0; }
+API int P(InvalidateAllAttributes)(intptr_t h) { SESSION(h); return 0; }
+API int P(self_test)(intptr_t h, short *result, char *msg)
+{
+	SESSION(h);
+	if (result) *result = 0;
+	if (msg) strcpy(msg, "Self test passed");
+	return 0;
+}
+API int P(revision_query)(intptr_t h, char *drv, char *fw)
+{
+	SESSION(h);
+	if (drv) strcpy(drv, "1.0 (stand-in)");
+	if (fw) snprintf(fw, 64, "%s", strrchr(d->idn, ',') + 1);
+	return 0;
+}
+API int P(error_query)(intptr_t h, int *code, char *msg)
+{
+	SESSION(h);
+	char text[80];
+	int c = pop_err(d, text, sizeof text);
+	if (code) *code = c;
+	if (msg) strcpy(msg, text);
+	return 0;
+}
+static int next_record(char (*list)[160], int *n, int size, char *buf)
+{
+	int st = ivi_string(*n ? list[0] : "", size, buf);
+	if (*n && st == 0) memmove(list, list + 1, --*n * sizeof *list);
+	return st;
+}
+API int P(GetNextCoercionRecord)(intptr_t h, int size, char *buf) { SESSION(h); return next_record(s->co, &s->nco, size, buf); }
+API int P(GetNextInterchangeWarning)(intptr_t h, int size, char *buf) { SESSION(h); return next_record(s->iw, &s->niw, size, buf); }
+API int P(ClearInterchangeWarnings)(intptr_t h) { SESSION(h); s->niw = 0; return 0; }
+API int P(ResetInterchangeCheck)(intptr_t h) { SESSION(h); s->nseen = 0; return 0; }
+
+/* The number of steps from start to stop, both included, or 0 when step can't get there. */
+static int step_count(double start, double stop, double step)
+{
+	if (step == 0 || (stop - start) * step < 0) return 0;
+	return (int)floor((stop - start) / step + 1e-9) + 1;
+}
+API int P(StepCount)(double start, double stop, double step)
+{
+	GUARD;
+	int n = step_count(start, stop, step);
+	return n ? n : fail(NULL, IVI_ERROR_INVALID_VALUE, "step %g can't go from %g to %g", step, start, stop);
+}
+
+/* The attributes whose handling both IVI drivers share; 1 when a is one of them. */
+static int ivi_special(Sess *s, const Attr *a, int set, Val *v, int *st)
+{
+	Dev *d = s->d;
+	static char text[256];
+	*st = 0;
+	switch (a->id) {
+	case PrimaryError: v->d = s->code; return 1;
+	case SecondaryError: v->d = 0; return 1;
+	case ErrorElaboration: v->s = s->err; return 1;
+	case InstrumentManufacturer: case InstrumentModel: case InstrumentFirmwareRevision: {
+		const char *p = d->idn;
+		for (int k = a->id == InstrumentManufacturer ? 0 : a->id == InstrumentModel ? 1 : 3; k--; ) p = strchr(p, ',') + 1;
+		snprintf(text, sizeof text, "%.*s", (int)strcspn(p, ","), p);
+		v->s = text;
+		return 1;
+	}
+	case IdQueryResponse: v->s = (char *)d->idn; return 1;
+	case IoResourceDescriptor: v->s = d->name; return 1;
+	case StatusByteRegister: v->d = stb(d); return 1;
+	case StandardEventRegister: v->d = d->esr | d->reg[0][1]; d->esr = d->reg[0][1] = 0; return 1;
+	case MeasurementEventRegister: v->d = d->reg[1][1]; d->reg[1][1] = 0; return 1;
+	case OperationEventRegister: v->d = d->reg[2][1]; d->reg[2][1] = 0; return 1;
+	case QuestionableEventRegister: v->d = d->reg[3][1]; d->reg[3][1] = 0; return 1;
+	case MeasurementConditionRegister: v->d = d->reg[1][0]; return 1;
+	case OperationConditionRegister: v->d = d->reg[2][0]; return 1;
+	case QuestionableConditionRegister: v->d = d->reg[3][0]; return 1;
+	case ClearEventRegisters: dev_cls(d); return 1;
+	case ResetEnableRegisters:
+		put(d, ServiceRequestEnableRegister, 0); put(d, StandardEventEnableRegister, 0);
+		put(d, MeasurementEventEnableRegister, 0); put(d, OperationEventEnableRegister, 0);
+		put(d, QuestionableEventEnableRegister, 0);
+		return 1;
+	case ErrorQueueClear: d->neq = 0; return 1;
+	case ErrorQueueNext: {
+		char e[80];
+		int c = pop_err(d, e, sizeof e);
+		snprintf(text, sizeof text, "%d,\"%s\"", c, e);
+		v->s = text;
+		return 1;
+	}
+	case BufClear: d->nbuf = 0; return 1;
+	case BufInuseCount: v->d = d->nbuf; return 1;
+	case BufFreeBytes: v->d = (G(d, BufSize) - d->nbuf) * 4 * sizeof(double); return 1;
+	case TriggerClear: if (d->state == 1) d->state = 0; return 1;
+	case ReadyForSoftwareTrigger: v->d = d->state == 1; return 1;
+	case LastReading: v->d = d->nrd ? d->rd[d->nrd - 1][0] : 0; return 1;
+	case SetupSave: *st = save_setup(s, (int)v->d); return 1;
+	case SetupRecall: *st = recall_setup(s, (int)v->d); return 1;
+	case SetupRecallPreset: dev_reset(d); return 1;
+	case PowerOnSetup: if (set) *st = select_poweron(s, (int)v->d); else v->d = d->poweron - 1; return 1;
+	case IoSession: if (set) d->vsession = (int)v->d; else v->d = d->vsession; return 1;
+	}
+	(void)set;
+	return 0;
+}
+
+#endif
