@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Dalsatec.IVI.NET2;
 using Xunit;
+using K = Dalsatec.IVI.NET2.KE6485Constants;
 
 namespace Dalsatec.Tests
 {
@@ -15,6 +16,27 @@ namespace Dalsatec.Tests
 			int n;
 			k.ReadInstrData(256, sb, out n);
 			return sb.ToString().TrimEnd('\n');
+		}
+
+		// The simulated load across the voltage source, in ohms.
+		const double Load = 1e9;
+
+		// A session on a freshly reset picoammeter, its source driving volts into the load.
+		static KE6485 Open(int address, double volts, string options = "")
+		{
+			KE6485 k = new KE6485("GPIB2::" + address + "::INSTR", true, true, options);
+			k.ConfigureSourceDC(K.DcVolts, 50, volts, false, 2.5e-5, K.StandbyOff);
+			k.EnableSource(K.SourceDc, K.ImmediateOn);
+			return k;
+		}
+
+		static double[] Read(KE6485 k, int count)
+		{
+			double[] r = new double[count];
+			int n;
+			k.ReadMultiPoint(1000, count, r, out n);
+			Assert.Equal(count, n);
+			return r;
 		}
 
 		[Fact]
@@ -49,6 +71,318 @@ namespace Dalsatec.Tests
 			k.Dispose();
 			e = Assert.Throws<ExternalException>(() => k.WriteInstrData("*RST"));
 			Assert.Equal(unchecked((int)0xBFFF000E), e.ErrorCode);
+		}
+	
+		[Fact]
+		public void Job2_EachFunctionMeasuresTheLoad()
+		{
+			using (KE6485 k = Open(1, 10))
+			{
+				double reading;
+				k.Read(100, out reading);
+				Assert.Equal(10 / Load, reading, 1e-20);
+				k.ConfigureDCVSense(20, 1, false, false, false);
+				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOn, 1e-6);
+				k.Read(100, out reading);
+				Assert.Equal(10, reading, 9);
+				k.ConfigureRESSense(2e12, 1, false, true);
+				k.ConfigureMeasurement(K._2WireRes, K.AutoRangeOn, 1);
+				k.Read(100, out reading);
+				Assert.Equal(Load, reading, 0);
+				k.ConfigurePowerLineFrequency(50);
+				k.ConfigureCHARGESense(2e-6, 5, false, true, 1e-6);
+				k.ConfigureMeasurement(K.Charge, K.AutoRangeOn, 1e-12);
+				k.Read(100, out reading);
+				Assert.Equal(10 / Load * 5 / 50, reading, 1e-20);
+				k.ConfigureDCISense(2e-9, 1, false, false);
+				k.ConfigureMeasurement(K.DcCurrent, 2e-9, 1e-12);
+				k.Read(100, out reading);
+				Assert.Equal(9.9e37, reading);
+				k.ConfigureApertureTimeInfo(0.5, K.PowerLineCycles);
+				double aperture;
+				int unit;
+				k.GetApertureTimeInfo(out aperture, out unit);
+				Assert.Equal(0.5, aperture);
+				k.ConfigureAutoZeroMode(K.AutoZeroOff);
+				Assert.Equal(K.AutoZeroOff, k.GetInt32(KE6485Properties.AutoZero, ""));
+				k.ConfigureAutoRangeLimitGroup(1);
+				k.ConfigureAutoRangeLimits(2e-3, 2e-9);
+				Assert.Equal(2e-3, k.GetDouble(KE6485Properties.DciAutoRangeUlimit, ""));
+				Assert.Throws<ExternalException>(() => k.ConfigureAutoRangeLimits(2e-9, 2e-3));
+			}
+		}
+
+		[Fact]
+		public void Job3_TheTriggerModelIsStored()
+		{
+			using (KE6485 k = Open(2, 10))
+			{
+				k.ConfigureTrigger(K.External, 0.5);
+				k.ConfigureTriggerSlope(K.Negative);
+				k.ConfigureSourceTrigger(K.Tlink3, 0.01);
+				k.ConfigureArmLayer(2, K.Timer, 1, K.BypassOnce, 1, 2, 0);
+				k.ConfigureTriggerLayer(4, K.Tlink, 0.1, K.BypassNever, 3, 4, 0);
+				k.ConfigureMultiPoint(2, 3, K.Immediate, 0.1);
+				k.ConfigureMeasCompleteDest(K.None);
+				Assert.Equal(K.External, k.GetInt32(KE6485Properties.TriggerSource, ""));
+				Assert.Equal(K.Negative, k.GetInt32(KE6485Properties.TriggerSlope, ""));
+				Assert.Equal(0.01, k.GetDouble(KE6485Properties.SourceDelay, ""));
+				Assert.Equal(K.Timer, k.GetInt32(KE6485Properties.ArmSource, ""));
+				Assert.Equal(4, k.GetInt32(KE6485Properties.TrigCount, ""));
+				Assert.Equal(3, k.GetInt32(KE6485Properties.SampleCount, ""));
+				Assert.Throws<ExternalException>(() => k.ConfigureTriggerSlope(7));
+			}
+		}
+
+		[Fact]
+		public void Job4_ReadingsAreTheCurrentThroughTheLoad()
+		{
+			using (KE6485 k = Open(3, 20))
+			{
+				k.ConfigureMultiPoint(2, 2, K.Immediate, 0.01);
+				double[] r = Read(k, 4);
+				Assert.All(r, x => Assert.Equal(20 / Load, x, 1e-20));
+				double reading;
+				k.Fetch(10, out reading);
+				Assert.Equal(20 / Load, reading, 1e-20);
+				StringBuilder sb = new StringBuilder(64);
+				int n;
+				k.FetchMultiPointChar(10, 64, sb, out n);
+				Assert.Equal("2e-08,2e-08,2e-08,2e-08", sb.ToString());
+				k.ReadMultiPointChar(10, 10, sb, out n);
+				Assert.Equal(1, n);
+				k.Abort();
+				Assert.Throws<ExternalException>(() => k.Fetch(10, out reading));
+				k.ConfigureTrigger(K.SoftwareTrig, 0);
+				k.Initiate();
+				Assert.Throws<ExternalException>(() => k.FetchMultiPoint(5, 4, r, out n));
+				k.SendSoftwareTrigger();
+				k.FetchMultiPoint(5, 4, r, out n);
+				Assert.Equal(4, n);
+				bool over;
+				k.ConfigureMeasurement(K.DcCurrent, 2e-9, 1e-12);
+				k.IsOverRange(20 / Load, out over);
+				Assert.True(over);
+				k.IsOverRange(1e-9, out over);
+				Assert.False(over);
+				k.ControlSource(K.OutputDisabled);
+				k.ConfigureTrigger(K.Immediate, 0);
+				k.Read(10, out reading);
+				Assert.Equal(0.0, reading);
+			}
+		}
+
+		[Fact]
+		public void Job5_ProcessingRunsFilterMedianRelativeMathLimitsInOrder()
+		{
+			using (KE6485 k = Open(4, 10))
+			{
+				k.ConfigureSourceRamp(K.DcVolts, 50, K.Linear, 10, 30, 3, false, 2.5e-5, K.StandbyOff);
+				k.EnableSource(K.SourceRamp, K.ImmediateOn);
+				k.ConfigureMultiPoint(1, 3, K.Immediate, 0.01);
+				k.ConfigureFilter(K.FilterMoving, 2, 0, true);
+				Assert.Equal(new[] { 1e-8, 1.5e-8, 2.5e-8 }, Read(k, 3), new Close(1e-20));
+				k.ConfigureFilter(K.FilterMoving, 2, 0, false);
+				k.ConfigureMedianFilter(1, true);
+				Assert.Equal(new[] { 1e-8, 2e-8, 2e-8 }, Read(k, 3), new Close(1e-20));
+				k.ConfigureMedianFilter(1, false);
+				k.ConfigureRelative(0, true);
+				k.AcquireNewRelativeReference();
+				Assert.Equal(1e-8, k.GetDouble(KE6485Properties.RelativeReference, ""), 1e-20);
+				k.ConfigureMath(K.MathMxb, true);
+				k.ConfigureMathMXB(2, 1e-9);
+				Assert.Equal(new[] { 1e-9, 2.1e-8, 4.1e-8 }, Read(k, 3), new Close(1e-20));
+				Assert.Equal(2e-8, k.GetDouble(KE6485Properties.LastRelativeResult, ""), 1e-20);
+				k.ConfigureRelative(0, false);
+				k.AcquireNewPercentReference();
+				k.ConfigureMath(K.MathPercent, true);
+				Assert.Equal(new[] { 100.0, 200, 300 }, Read(k, 3), new Close(1e-9));
+				k.ConfigureMathPercent(2e-8);
+				Assert.Equal(new[] { 50.0, 100, 150 }, Read(k, 3), new Close(1e-9));
+				k.ConfigureMath(K.MathLog10, true);
+				Assert.Equal(-7.5228787, Read(k, 3)[2], 6);
+				k.ConfigureMath(K.MathReciprocal, false);
+				k.ConfigureLimit(1, 2.5e-8, 0.5e-8, true);
+				k.ConfigureLimit(2, 1, 2.9e-8, true);
+				Read(k, 3);
+				bool u1, l1, u2, l2;
+				k.FetchLimitData(out u1, out l1, out u2, out l2);
+				Assert.Equal(new[] { true, false, false, false }, new[] { u1, l1, u2, l2 });
+				Assert.Throws<ExternalException>(() => k.ConfigureLimit(3, 1, 0, true));
+				k.ConfigureStatistics(K.StatsPk2pk);
+				double pk;
+				k.FetchStatistics(10, out pk);
+				Assert.Equal(2e-8, pk, 1e-20);
+			}
+		}
+
+		[Fact]
+		public void Job6_TheVoltageSourceDrivesTheLoadWhileItIsOn()
+		{
+			using (KE6485 k = Open(5, 10))
+			{
+				double reading;
+				k.ConfigureSourceBias(K.DcVolts, 500, 400, 2.5e-3, K.StandbyOff);
+				k.Read(10, out reading);
+				Assert.Equal(400 / Load, reading, 1e-20);
+				k.ConfigureSourceInterlock(true);
+				k.ControlSource(K.OutputDisabled);
+				k.Read(10, out reading);
+				Assert.Equal(0.0, reading);
+				k.EnableSource(K.SourceBias, K.ImmediateOn);
+				k.Read(10, out reading);
+				Assert.Equal(400 / Load, reading, 1e-20);
+				k.Disable();
+				k.Read(10, out reading);
+				Assert.Equal(0.0, reading);
+				ExternalException e = Assert.Throws<ExternalException>(() => k.ConfigureSourceDC(K.DcVolts, 10, 40, false, 2.5e-5, K.StandbyOff));
+				Assert.Equal("Invalid value for parameter or property: level 40 is beyond the 10 V range", e.Message);
+			}
+		}
+
+		[Fact]
+		public void Job7_TheBufferKeepsTheReadingsItWasFed()
+		{
+			using (KE6485 k = Open(6, 10))
+			{
+				k.ConfigureBuffer(K.ElementReading | K.ElementSource, K.FormatReal, 3, K.TimestampAbs);
+				k.EnableBuffer(true);
+				k.ConfigureMultiPoint(1, 2, K.Immediate, 0.01);
+				Read(k, 2);
+				Read(k, 2);
+				int ts, count, n;
+				k.GetBufferInfo(out ts, out count);
+				Assert.Equal(3, count);
+				double[] data = new double[10];
+				k.FetchBufferData(K.ElementReading | K.ElementSource, 100, 10, data, out n);
+				Assert.Equal(6, n);
+				Assert.Equal(10 / Load, data[4], 1e-20);
+				Assert.Equal(10, data[5]);
+				k.ClearBuffer();
+				k.GetBufferInfo(out ts, out count);
+				Assert.Equal(0, count);
+			}
+		}
+
+		[Fact]
+		public void Job8_SetupsAreSavedRecalledAndChosenForPowerOn()
+		{
+			using (KE6485 k = Open(7, 10))
+			{
+				k.ConfigureMathMXB(3, 0);
+				k.SaveSetup(K.Setup1);
+				k.RecallSetup(K.SetupPreset);
+				Assert.Equal(1, k.GetDouble(KE6485Properties.MxbMFactor, ""));
+				k.RecallSetup(K.Setup1);
+				Assert.Equal(3, k.GetDouble(KE6485Properties.MxbMFactor, ""));
+				Assert.Throws<ExternalException>(() => k.SaveSetup(3));
+				k.SelectPowerOnSetup(K.Setup1);
+			}
+			using (KE6485 k = new KE6485("GPIB2::7::INSTR", true, true))
+				Assert.Equal(3, k.GetDouble(KE6485Properties.MxbMFactor, ""));
+		}
+
+		[Fact]
+		public void Job9_ServiceRequestsAndTheDigitalOutput()
+		{
+			using (KE6485 k = Open(8, 10))
+			{
+				bool srq;
+				k.ConfigureSRQEvents((uint)(K.SrqOnHighlimit1Fail | K.SrqOnErrorAvailable));
+				k.EnableSRQEvents(1);
+				k.ConfigureLimit(1, 5e-9, 0, true);
+				k.Spoll(out srq);
+				Assert.False(srq);
+				Read(k, 1);
+				k.Spoll(out srq);
+				Assert.True(srq);
+				k.EnableSRQEvents(0);
+				k.Spoll(out srq);
+				Assert.False(srq);
+				k.ConfigureDO(9, 0.5, K.Ttl4ModeBusy, true);
+				Assert.Equal(9, k.GetInt32(KE6485Properties.DigitalOutputLevel, ""));
+				Assert.Throws<ExternalException>(() => k.ConfigureDO(16, 0.5, K.Ttl4ModeBusy, true));
+			}
+		}
+
+		[Fact]
+		public void Job10_UtilityCallsReportAndReset()
+		{
+			using (KE6485 k = Open(9, 10, "RecordCoercions=1"))
+			{
+				k.ConfigureDCISense(3e-9, 1, false, false);
+				StringBuilder sb = new StringBuilder(256);
+				k.GetNextCoercionRecord(256, sb);
+				Assert.Equal("Attribute 1150235 was coerced from 3e-09 to 2e-08", sb.ToString());
+				k.GetNextInterchangeWarning(256, sb);
+				Assert.Equal("", sb.ToString());
+				k.ClearInterchangeWarnings();
+				k.ResetInterchangeCheck();
+				k.reset();
+				Assert.Equal(2e-3, k.GetDouble(KE6485Properties.DciRange, ""));
+				k.ResetWithDefaults();
+				short result;
+				k.self_test(out result, sb);
+				Assert.Equal(0, result);
+				StringBuilder fw = new StringBuilder(256);
+				k.revision_query(sb, fw);
+				Assert.Equal("B01 (stand-in)", fw.ToString());
+				int code;
+				k.WriteInstrData("NOPE?");
+				Assert.Equal(1, k.GetInt32(KE6485Properties.ErrorQueueCount, ""));
+				k.error_query(out code, sb);
+				Assert.Equal(-113, code);
+				k.InvalidateAllAttributes();
+				k.ClearErrorInfo();
+				Assert.Equal(11, KE6485.StepCount(0, 1, 0.1));
+				Assert.Throws<ExternalException>(() => KE6485.StepCount(1, 0, 0.1));
+			}
+		}
+
+		[Fact]
+		public void Job11_RawIoAnswersQueriesAndFreshReadings()
+		{
+			using (KE6485 k = Open(10, 30))
+			{
+				k.WriteInstrData("SENS:CURR:NPLC 2");
+				Assert.Equal("2", Query(k, "SENS:CURR:NPLC?"));
+				Assert.Equal("3e-08", Query(k, "READ?"));
+				Assert.Equal("0,\"No error\"", Query(k, "SYST:ERR?"));
+			}
+		}
+
+		[Fact]
+		public void Job12_AttributesOfEveryTypeAndTheirErrors()
+		{
+			using (KE6485 k = Open(11, 10))
+			{
+				k.SetInt32(KE6485Properties.MedianFilterRank, "", 3);
+				Assert.Equal(3, k.GetInt32(KE6485Properties.MedianFilterRank, ""));
+				k.SetDouble(KE6485Properties.PercentReference, "", 4.5);
+				Assert.Equal(4.5, k.GetDouble(KE6485Properties.PercentReference, ""));
+				k.SetBoolean(KE6485Properties.ZerocheckEnabled, "", true);
+				Assert.True(k.GetBoolean(KE6485Properties.ZerocheckEnabled, ""));
+				string text = new string('m', 600);
+				k.SetString(KE6485Properties.DisplayMessage, "", text);
+				Assert.Equal(text, k.GetString(KE6485Properties.DisplayMessage, ""));
+				k.SetSession(KE6485Properties.IoSession, "", new IntPtr(5));
+				Assert.Equal(new IntPtr(5), k.GetSession(KE6485Properties.IoSession, ""));
+				Assert.Throws<ExternalException>(() => k.GetInt32((KE6485Properties)1150999, ""));
+				Assert.Throws<ExternalException>(() => k.GetBoolean(KE6485Properties.MedianFilterRank, ""));
+				Assert.Throws<ExternalException>(() => k.SetInt32(KE6485Properties.MedianFilterRank, "", 9));
+				k.SetBoolean(KE6485Properties.RangeCheck, "", false);
+				k.SetInt32(KE6485Properties.MedianFilterRank, "", 9);
+				Assert.Equal(9, k.GetInt32(KE6485Properties.MedianFilterRank, ""));
+			}
+		}
+
+		// Compares readings to a tolerance.
+		class Close : System.Collections.Generic.IEqualityComparer<double>
+		{
+			readonly double tolerance;
+			public Close(double tolerance) { this.tolerance = tolerance; }
+			public bool Equals(double a, double b) { return Math.Abs(a - b) <= tolerance; }
+			public int GetHashCode(double x) { return 0; }
 		}
 	}
 }
