@@ -92,6 +92,7 @@ typedef struct Dev {
 	int vsession;
 	Val *v, *setup[5];
 	int nscpi; char **key, **val;  /* SCPI settings: header and value */
+	char *saved[5];                /* SCPI settings saved by *SAV, as "header\tvalue\n" lines */
 	char out[8192];                /* answers waiting to be read */
 	int neq, eq[NEQ]; char eqt[NEQ][80]; /* SCPI error queue */
 	int reg[4][3], sre, esr;       /* standard, measurement, operation, questionable: cond, event, enable */
@@ -272,6 +273,19 @@ static const char *scpi_val(Dev *d, const char *k)
 	return NULL;
 }
 
+/* Replaces the SCPI settings with those of a "header\tvalue\n" text. */
+static void scpi_restore(Dev *d, const char *text)
+{
+	char *copy = strdup(text), *save = NULL;
+	scpi_clear(d);
+	for (char *l = strtok_r(copy, "\n", &save); l; l = strtok_r(NULL, "\n", &save)) {
+		char *tab = strchr(l, '\t');
+		*tab = 0;
+		scpi_put(d, l, tab + 1);
+	}
+	free(copy);
+}
+
 static void say(Dev *d, const char *fmt, ...)
 {
 	size_t len = strlen(d->out);
@@ -330,6 +344,7 @@ static void power_on(Dev *d)
 		store_free(d->v);
 		d->v = store_copy(d->setup[d->poweron - 1]);
 	}
+	if (d->poweron && d->saved[d->poweron - 1]) scpi_restore(d, d->saved[d->poweron - 1]);
 	dev_cls(d);
 	d->nbuf = 0;
 	d->out[0] = 0;
