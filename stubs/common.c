@@ -671,6 +671,31 @@ API int P(ReadInstrData)(intptr_t h, int n, char *buf, int *nread)
 	return scpi_read(s, d, n, buf, nread);
 }
 
+API int P(reset)(intptr_t h) { SESSION(h); dev_reset(d); return 0; }
+API int P(self_test)(intptr_t h, short *result, char *msg)
+{
+	SESSION(h);
+	if (result) *result = 0;
+	if (msg) strcpy(msg, "Self test passed");
+	return 0;
+}
+API int P(revision_query)(intptr_t h, char *drv, char *fw)
+{
+	SESSION(h);
+	if (drv) strcpy(drv, "1.0 (stand-in)");
+	if (fw) snprintf(fw, 64, "%s", strrchr(d->idn, ',') + 1);
+	return 0;
+}
+API int P(error_query)(intptr_t h, int *code, char *msg)
+{
+	SESSION(h);
+	char text[80];
+	int c = pop_err(d, text, sizeof text);
+	if (code) *code = c;
+	if (msg) strcpy(msg, text);
+	return 0;
+}
+
 #ifdef IVI
 
 typedef struct { int id; double x; } IdVal;
@@ -910,32 +935,25 @@ static int select_poweron(Sess *s, int n)
 }
 API int P(SelectPowerOnSetup)(intptr_t h, int n) { SESSION(h); return select_poweron(s, n); }
 
-API int P(reset)(intptr_t h) { SESSION(h); dev_reset(d); return 0; }
+/* The generator that drives the output; the action turns it on, off or to standby, or leaves it. */
+static int enable_source(Sess *s, int gen, int action)
+{
+	if (action != 0 && action != ImmediateOn && action != ImmediateOff && action != ImmediateStandby)
+		return fail(s, IVI_ERROR_INVALID_VALUE, "output action %d", action);
+	int st = SETS(s, {X_GEN, gen});
+	if (st >= 0 && action) put(s->d, X_OUTPUT, action == ImmediateOn);
+	return st;
+}
+API int P(ControlSource)(intptr_t h, int state)
+{
+	SESSION(h);
+	if (state != 0 && state != 1) return fail(s, IVI_ERROR_INVALID_VALUE, "output state %d", state);
+	put(d, X_OUTPUT, state);
+	return 0;
+}
+API int P(Disable)(intptr_t h) { SESSION(h); put(d, X_OUTPUT, 0); d->state = 0; return 0; }
 API int P(ResetWithDefaults)(intptr_t h) { SESSION(h); dev_reset(d); return 0; }
 API int P(InvalidateAllAttributes)(intptr_t h) { SESSION(h); return 0; }
-API int P(self_test)(intptr_t h, short *result, char *msg)
-{
-	SESSION(h);
-	if (result) *result = 0;
-	if (msg) strcpy(msg, "Self test passed");
-	return 0;
-}
-API int P(revision_query)(intptr_t h, char *drv, char *fw)
-{
-	SESSION(h);
-	if (drv) strcpy(drv, "1.0 (stand-in)");
-	if (fw) snprintf(fw, 64, "%s", strrchr(d->idn, ',') + 1);
-	return 0;
-}
-API int P(error_query)(intptr_t h, int *code, char *msg)
-{
-	SESSION(h);
-	char text[80];
-	int c = pop_err(d, text, sizeof text);
-	if (code) *code = c;
-	if (msg) strcpy(msg, text);
-	return 0;
-}
 static int next_record(char (*list)[160], int *n, int size, char *buf)
 {
 	int st = ivi_string(*n ? list[0] : "", size, buf);
@@ -959,6 +977,36 @@ API int P(StepCount)(double start, double stop, double step)
 	int n = step_count(start, stop, step);
 	return n ? n : fail(NULL, IVI_ERROR_INVALID_VALUE, "step %g can't go from %g to %g", step, start, stop);
 }
+
+/* The attributes that both IVI drivers handle alike: inherent options, identity, errors,
+   registers and the actions and values of ivi_special. */
+#define IVI_ATTRS \
+	{RangeCheck, 'b', 'o'}, {QueryInstrumentStatus, 'b', 'o'}, {Cache, 'b', 'o'}, {Simulate, 'b', 'o'}, \
+	{RecordCoercions, 'b', 'o'}, {InterchangeCheck, 'b', 'o'}, {DriverSetup, 's', 'o'}, \
+	{SpecificDriverVendor, 's', 'k', .sdef = "stand-in"}, \
+	{SpecificDriverMajorVersion, 'i', 'k', .def = 1}, {SpecificDriverMinorVersion, 'i', 'k'}, \
+	{SpecificDriverRevision, 's', 'k', .sdef = "1.0 (stand-in)"}, \
+	{SpecificDriverClassSpecMajorVersion, 'i', 'k', .def = 1}, \
+	{SpecificDriverClassSpecMinorVersion, 'i', 'k'}, {SupportedClasses, 's', 'k', .sdef = "IviDmm"}, \
+	{GroupCapabilities, 's', 'k', .sdef = "IviDmmBase,IviDmmMultiPoint,IviDmmSoftwareTrigger"}, \
+	{InstrumentManufacturer, 's', 'c'}, {InstrumentModel, 's', 'c'}, \
+	{InstrumentFirmwareRevision, 's', 'c'}, {PrimaryError, 'i', 'c'}, {SecondaryError, 'i', 'c'}, \
+	{ErrorElaboration, 's', 'c'}, {LogicalName, 's', 'k', .sdef = ""}, {IoResourceDescriptor, 's', 'c'}, \
+	{IoSessionType, 's', 'k', .sdef = "VISA"}, {IoSession, 'p', 's'}, {IdQueryResponse, 's', 'c'}, \
+	{ReadyForSoftwareTrigger, 'b', 'c'}, {TriggerClear, 'b', 'a'}, {LastReading, 'd', 'c'}, \
+	{BufClear, 'b', 'a'}, {BufFreeBytes, 'i', 'c'}, {BufInuseCount, 'i', 'c'}, {SetupSave, 'i', 'a'}, \
+	{SetupRecall, 'i', 'a'}, {SetupRecallPreset, 'b', 'a'}, {PowerOnSetup, 'i', 's'}, \
+	{ServiceRequestEnableRegister, 'i', 'v', .lo = 0, .hi = 255}, {StatusByteRegister, 'i', 'c'}, \
+	{StandardEventRegister, 'i', 'c'}, {StandardEventEnableRegister, 'i', 'v', .lo = 0, .hi = 255}, \
+	{ClearEventRegisters, 'b', 'a'}, {ResetEnableRegisters, 'b', 'a'}, \
+	{MeasurementEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, \
+	{MeasurementEventRegister, 'i', 'c'}, {MeasurementConditionRegister, 'i', 'c'}, \
+	{OperationEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, {OperationEventRegister, 'i', 'c'}, \
+	{OperationConditionRegister, 'i', 'c'}, \
+	{QuestionableEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, \
+	{QuestionableEventRegister, 'i', 'c'}, {QuestionableConditionRegister, 'i', 'c'}, \
+	{ErrorQueueClear, 'b', 'a'}, {ErrorQueueNext, 's', 'c'}, {EnabledErrors, 's', 'v'}, \
+	{DisabledErrors, 's', 'v'}
 
 /* The attributes whose handling both IVI drivers share; 1 when a is one of them. */
 static int ivi_special(Sess *s, const Attr *a, int set, Val *v, int *st)

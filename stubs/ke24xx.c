@@ -734,23 +734,6 @@ API int Ke24xx_ReadBuffer(intptr_t h, int mask, int *n, double *x)
 }
 API int Ke24xx_EnableSourceOutput(intptr_t h, unsigned short on) { SESSION(h); send(d, "OUTP %s", ON(on)); return 0; }
 
-API int Ke24xx_reset(intptr_t h) { SESSION(h); send(d, "*RST"); return 0; }
-API int Ke24xx_self_test(intptr_t h, short *result, char *msg)
-{
-	SESSION(h);
-	if (result) *result = 0;
-	if (msg) strcpy(msg, "Self test passed");
-	return 0;
-}
-API int Ke24xx_error_query(intptr_t h, int *c, char *msg)
-{
-	SESSION(h);
-	char text[80];
-	int e = pop_err(d, text, sizeof text);
-	if (c) *c = e;
-	if (msg) strcpy(msg, text);
-	return 0;
-}
 /* The newest entry of the error queue, taken off it. */
 API int Ke24xx_GetLastError(intptr_t h, int *c, char *msg)
 {
@@ -761,13 +744,6 @@ API int Ke24xx_GetLastError(intptr_t h, int *c, char *msg)
 	return 0;
 }
 API int Ke24xx_ClearErrorQueue(intptr_t h) { SESSION(h); d->neq = 0; return 0; }
-API int Ke24xx_revision_query(intptr_t h, char *drv, char *fw)
-{
-	SESSION(h);
-	if (drv) strcpy(drv, "1.0 (stand-in)");
-	if (fw) snprintf(fw, 64, "%s", strrchr(d->idn, ',') + 1);
-	return 0;
-}
 
 static const Model M = {
 	"MODEL 24", "SIMULATED INSTRUMENTS,MODEL 2400,0000003,C01 (stand-in)",

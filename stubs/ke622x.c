@@ -112,27 +112,19 @@ static const double ramp_modes[] = {Linear, Log, 4, END};
 static const double line_freqs[] = {50, 60, END};
 
 static const Attr attrs[] = {
-	{RangeCheck, 'b', 'o'}, {QueryInstrumentStatus, 'b', 'o'}, {Cache, 'b', 'o'}, {Simulate, 'b', 'o'},
-	{RecordCoercions, 'b', 'o'}, {InterchangeCheck, 'b', 'o'}, {DriverSetup, 's', 'o'},
+	IVI_ATTRS,
 	{SpecificDriverDescription, 's', 'k', .sdef = "Stand-in driver of the KE622X current source"},
-	{SpecificDriverPrefix, 's', 'k', .sdef = "KE622X"}, {SpecificDriverVendor, 's', 'k', .sdef = "stand-in"},
-	{SpecificDriverMajorVersion, 'i', 'k', .def = 1}, {SpecificDriverMinorVersion, 'i', 'k'},
-	{SpecificDriverRevision, 's', 'k', .sdef = "1.0 (stand-in)"},
-	{SpecificDriverClassSpecMajorVersion, 'i', 'k', .def = 1}, {SpecificDriverClassSpecMinorVersion, 'i', 'k'},
-	{SupportedInstrumentModels, 's', 'k', .sdef = "6220,6221"}, {SupportedClasses, 's', 'k', .sdef = "IviDmm"},
-	{GroupCapabilities, 's', 'k', .sdef = "IviDmmBase,IviDmmMultiPoint,IviDmmSoftwareTrigger"},
-	{NumChannels, 'i', 'k', .def = 1}, {InstrumentManufacturer, 's', 'c'}, {InstrumentModel, 's', 'c'},
-	{InstrumentFirmwareRevision, 's', 'c'}, {PrimaryError, 'i', 'c'}, {SecondaryError, 'i', 'c'},
-	{ErrorElaboration, 's', 'c'}, {LogicalName, 's', 'k', .sdef = ""}, {IoResourceDescriptor, 's', 'c'},
-	{IoSessionType, 's', 'k', .sdef = "VISA"}, {IoSession, 'p', 's'},
+	{SpecificDriverPrefix, 's', 'k', .sdef = "KE622X"},
+	{SupportedInstrumentModels, 's', 'k', .sdef = "6220,6221"},
+	{NumChannels, 'i', 'k', .def = 1},
 	{Function, 'i', 'v', .def = DcVolts, .list = functions},
 	{Range, 'd', 'v', .sent = 1, .coerce = 1, .def = -1, .list = volt_ranges}, {Resolution, 'd', 'v', .def = 7.5, .lo = 3.5, .hi = 8.5},
 	{ResolutionAbsolute, 'd', 'v', .def = 1e-6, .lo = 0, .hi = 1},
-	{FreshReading, 'd', 'c'}, {LastReading, 'd', 'c'},
+	{FreshReading, 'd', 'c'},
 	{TriggerInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5},
 	{TriggerDelay, 'd', 'v', .sent = 1, .lo = 0, .hi = 999999.999}, {TriggerSource, 'i', 'v', .def = Immediate, .list = trig_sources},
-	{SourceDelay, 'd', 'v', .def = 0.001, .lo = 0, .hi = 999999.999}, {ReadyForSoftwareTrigger, 'b', 'c'},
-	{TriggerClear, 'b', 'a'}, {TriggerCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 65536},
+	{SourceDelay, 'd', 'v', .def = 0.001, .lo = 0, .hi = 999999.999},
+	{TriggerCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 65536},
 	{SampleTrigger, 'i', 'v', .def = Immediate, .list = trig_sources}, {SampleCount, 'i', 'v', .def = 1, .lo = 1, .hi = 65536},
 	{MeasCompleteDest, 'i', 'v', .sent = 1, .lo = 0, .hi = 6}, {SampleInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5},
 	{ArmTimer, 'd', 'v', .def = 0.1, .lo = 1e-3, .hi = 99999.999}, {ArmSource, 'i', 'v', .def = Immediate, .list = trig_sources},
@@ -153,8 +145,8 @@ static const Attr attrs[] = {
 	{MxbMFactor, 'd', 'v', .def = 1, .lo = -1e12, .hi = 1e12}, {MxbBOffset, 'd', 'v', .lo = -1e12, .hi = 1e12},
 	{FreshMathResult, 'd', 'c'}, {LastMathResult, 'd', 'c'},
 	{BufStatisticsFormat, 'i', 'v', .lo = 0, .hi = 4}, {BufElements, 'i', 'v', .def = 1, .lo = 0, .hi = 16383},
-	{BufTimestampForm, 'i', 'v', .lo = 0, .hi = 1}, {BufClear, 'b', 'a'}, {BufFreeBytes, 'i', 'c'},
-	{BufInuseCount, 'i', 'c'}, {BufDataSource, 'i', 'v', .lo = 0, .hi = 1}, {BufDataControl, 'i', 'v', .lo = 0, .hi = 1},
+	{BufTimestampForm, 'i', 'v', .lo = 0, .hi = 1},
+	{BufDataSource, 'i', 'v', .lo = 0, .hi = 1}, {BufDataControl, 'i', 'v', .lo = 0, .hi = 1},
 	{BufDataFormat, 'i', 'v', .lo = 0, .hi = 3}, {BufSize, 'i', 'v', .def = 100, .lo = 1, .hi = 65536},
 	{ComplianceLimitOutputFailPattern, 'i', 'v', .def = 15, .lo = 0, .hi = 15},
 	{ComplianceLimitFailCondition, 'i', 'v', .lo = 0, .hi = 1}, {ComplianceLimitEnable, 'b', 'v'},
@@ -182,15 +174,7 @@ static const Attr attrs[] = {
 	{PdeltaSrcDelay, 'd', 'v', .def = 16e-6, .lo = 16e-6, .hi = 11.966e-3}, {PdeltaSourceRange, 'd', 'v', .lo = 0, .hi = 2},
 	{PdeltaLowCurrentVal, 'd', 'v', .lo = -MAXI, .hi = MAXI}, {PdeltaHighCurrentVal, 'd', 'v', .def = 1e-3, .lo = -MAXI, .hi = MAXI},
 	{PdeltaCount, 'i', 'v', .sent = 1, .def = 10, .lo = 1, .hi = 65536},
-	{ServiceRequestEnableRegister, 'i', 'v', .lo = 0, .hi = 255}, {StatusByteRegister, 'i', 'c'},
-	{StandardEventRegister, 'i', 'c'}, {StandardEventEnableRegister, 'i', 'v', .lo = 0, .hi = 255},
-	{ClearEventRegisters, 'b', 'a'}, {ResetEnableRegisters, 'b', 'a'},
-	{MeasurementEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, {MeasurementEventRegister, 'i', 'c'},
-	{MeasurementConditionRegister, 'i', 'c'}, {OperationEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535},
-	{OperationEventRegister, 'i', 'c'}, {OperationConditionRegister, 'i', 'c'},
-	{QuestionableEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, {QuestionableEventRegister, 'i', 'c'},
-	{QuestionableConditionRegister, 'i', 'c'}, {EnabledErrors, 's', 'v'}, {DisabledErrors, 's', 'v'},
-	{ErrorQueueClear, 'b', 'a'}, {ErrorQueueNext, 's', 'c'}, {SourceShield, 'i', 'v', .lo = 0, .hi = 1},
+	{SourceShield, 'i', 'v', .lo = 0, .hi = 1},
 	{CommunicationsType, 'i', 'v', .lo = 0, .hi = 2}, {FrontPanelLockout, 'b', 'v'}, {Remote, 'b', 'v', .def = 1},
 	{GotoLocal, 'b', 'a'}, {KeyPress, 'i', 'a', .lo = 1, .hi = 40}, {SerialSendScpi, 's', 'a'}, {SerialQuery, 's', 'v'},
 	{SerialTerminator, 'i', 'v', .def = 2, .lo = 1, .hi = 4}, {SerialPace, 'i', 'v', .lo = 0, .hi = 2},
@@ -200,8 +184,7 @@ static const Attr attrs[] = {
 	{DisplayMessage, 'b', 'v'}, {DisplayMessageAttributes, 'i', 'v', .lo = 0, .hi = 3}, {DisplayMessageText, 's', 'v'},
 	{MessageEnabled, 'b', 'v'}, {DisplayEnabled, 'b', 'v', .def = 1}, {InstrumentOptions, 's', 'k', .sdef = ""},
 	{PowerlineCycles, 'd', 'v', .def = 5, .lo = 0.01, .hi = 60}, {KeyClickEnabled, 'b', 'v', .def = 1},
-	{BeeperEnabled, 'b', 'v', .def = 1}, {SetupRecallPreset, 'b', 'a'}, {PowerOnSetup, 'i', 's'},
-	{SetupRecall, 'i', 'a'}, {SetupSave, 'i', 'a'}, {IdQueryResponse, 's', 'c'},
+	{BeeperEnabled, 'b', 'v', .def = 1},
 	{X_OUTPUT, 'b', 'x'}, {X_GEN, 'i', 'x', .def = SourceDc, .list = generators}, {X_MODE, 'i', 'x'},
 	{X_SRC_FUNC, 'i', 'x', .def = DcCurrent, .list = source_functions}, {X_STANDBY, 'i', 'x', .def = 1, .lo = 0, .hi = 3},
 	{X_PULSING, 'b', 'x'}, {X_RAMP_POINTS, 'i', 'x', .def = 11, .lo = 1, .hi = 65535},
@@ -609,20 +592,10 @@ API int KE622X_FetchTestStatus(intptr_t h, int index, int *status)
 API int KE622X_EnableSource(intptr_t h, int gen, int action)
 {
 	SESSION(h);
-	if (action != 0 && action != ImmediateOn && action != ImmediateOff && action != ImmediateStandby)
-		return fail(s, IVI_ERROR_INVALID_VALUE, "output action %d", action);
-	int st = SETS(s, {X_GEN, gen}, {X_MODE, 0});
-	if (st >= 0 && action) put(d, X_OUTPUT, action == ImmediateOn);
+	int st = enable_source(s, gen, action);
+	if (st >= 0) put(d, X_MODE, 0);
 	return st;
 }
-API int KE622X_ControlSource(intptr_t h, int state)
-{
-	SESSION(h);
-	if (state != 0 && state != 1) return fail(s, IVI_ERROR_INVALID_VALUE, "output state %d", state);
-	put(d, X_OUTPUT, state);
-	return 0;
-}
-API int KE622X_Disable(intptr_t h) { SESSION(h); put(d, X_OUTPUT, 0); d->state = 0; return 0; }
 API int KE622X_EnableSRQEvents(intptr_t h, unsigned short on) { SESSION(h); d->srqon = on; return 0; }
 
 /* Per buffered reading, the elements that format selects: reading, time, number, compliance, source. */

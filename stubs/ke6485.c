@@ -112,26 +112,16 @@ static const double slopes[] = {0, 1, 1001, END};
 static const double generators[] = {1, 2, 4, END};
 
 static const Attr attrs[] = {
-	{RangeCheck, 'b', 'o'}, {QueryInstrumentStatus, 'b', 'o'}, {Cache, 'b', 'o'}, {Simulate, 'b', 'o'},
-	{RecordCoercions, 'b', 'o'}, {InterchangeCheck, 'b', 'o'}, {DriverSetup, 's', 'o'},
+	IVI_ATTRS,
 	{SpecificDriverDescription, 's', 'k', .sdef = "Stand-in driver of the KE6485 picoammeter"},
 	{SpecificDriverPrefix, 's', 'k', .sdef = "KE6485"}, {SpecificDriverLocator, 's', 'k', .sdef = "KE6485_32.dll"},
-	{SpecificDriverVendor, 's', 'k', .sdef = "stand-in"}, {SpecificDriverMajorVersion, 'i', 'k', .def = 1},
-	{SpecificDriverMinorVersion, 'i', 'k'}, {SpecificDriverRevision, 's', 'k', .sdef = "1.0 (stand-in)"},
-	{SpecificDriverClassSpecMajorVersion, 'i', 'k', .def = 1}, {SpecificDriverClassSpecMinorVersion, 'i', 'k'},
-	{SupportedInstrumentModels, 's', 'k', .sdef = "6485"}, {SupportedClasses, 's', 'k', .sdef = "IviDmm"},
-	{GroupCapabilities, 's', 'k', .sdef = "IviDmmBase,IviDmmMultiPoint,IviDmmSoftwareTrigger"},
-	{InstrumentManufacturer, 's', 'c'}, {InstrumentModel, 's', 'c'}, {InstrumentFirmwareRevision, 's', 'c'},
-	{PrimaryError, 'i', 'c'}, {SecondaryError, 'i', 'c'}, {ErrorElaboration, 's', 'c'},
-	{LogicalName, 's', 'k', .sdef = ""}, {IoResourceDescriptor, 's', 'c'}, {IoSessionType, 's', 'k', .sdef = "VISA"},
-	{IoSession, 'p', 's'},
+	{SupportedInstrumentModels, 's', 'k', .sdef = "6485"},
 	{Function, 'i', 'v', .def = DcCurrent, .list = functions},
 	{Range, 'd', 'v', .sent = 1, .coerce = 1, .def = -1, .list = any_ranges},
 	{AutoRangeUlimit, 'd', 'v', .def = 20e-3, .lo = 0, .hi = 2e12}, {AutoRangeLlimit, 'd', 'v', .def = 2e-9, .lo = 0, .hi = 2e12},
 	{ResolutionAbsolute, 'd', 'v', .def = 1e-12, .lo = 0, .hi = 1},
 	{TriggerInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5}, {TriggerDelay, 'd', 'v', .sent = 1, .lo = 0, .hi = 999.9998},
 	{TriggerSource, 'i', 'v', .def = 1, .list = trig_sources}, {TriggerSlope, 'i', 'v', .list = slopes},
-	{TriggerClear, 'b', 'a'}, {ReadyForSoftwareTrigger, 'b', 'c'},
 	{TriggerCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 2500}, {SampleTrigger, 'i', 'v', .def = 1, .list = trig_sources},
 	{SampleCount, 'i', 'v', .def = 1, .lo = 1, .hi = 2500}, {MeasCompleteDest, 'i', 'v', .sent = 1, .lo = 0, .hi = 6},
 	{SampleInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5},
@@ -165,27 +155,19 @@ static const Attr attrs[] = {
 	{DigitalOutputLevel, 'i', 'v', .def = 15, .lo = 0, .hi = 15}, {DigitalOutputAutoDelay, 'd', 'v', .def = 1e-4, .lo = 0, .hi = 60},
 	{DigitalOutputClear, 'b', 'a'}, {DigitalOutputAutoEnabled, 'b', 'v'}, {Ttl4Mode, 'i', 'v', .def = 1, .lo = 1, .hi = 2},
 	{Ttl4BusyLevel, 'b', 'v'},
-	{BufSize, 'i', 'v', .def = 100, .lo = 1, .hi = 2500}, {BufFreeBytes, 'i', 'c'}, {BufInuseCount, 'i', 'c'},
+	{BufSize, 'i', 'v', .def = 100, .lo = 1, .hi = 2500},
 	{BufElements, 'i', 'v', .def = 1, .lo = 0, .hi = 127}, {BufTimestampForm, 'i', 'v', .def = TimestampAbs, .lo = 1, .hi = 2},
 	{BufTimestampReset, 'b', 'a'}, {BufDataSource, 'i', 'v', .def = 1, .lo = 1, .hi = 3},
 	{BufDataControl, 'i', 'v', .lo = 0, .hi = 1}, {BufDataFormat, 'i', 'v', .def = 1, .lo = 1, .hi = 4},
-	{BufByteOrder, 'i', 'v', .def = 1, .lo = 1, .hi = 2}, {BufClear, 'b', 'a'}, {BufStatisticsFormat, 'i', 'v', .lo = 0, .hi = 4},
+	{BufByteOrder, 'i', 'v', .def = 1, .lo = 1, .hi = 2}, {BufStatisticsFormat, 'i', 'v', .lo = 0, .hi = 4},
 	{AutoZero, 'i', 'v', .def = 1, .lo = 0, .hi = 2}, {ZerocheckEnabled, 'b', 'v'}, {ZerocorrectEnabled, 'b', 'v'},
 	{ZerocorrectAcquire, 'b', 'a'}, {ScpiVersion, 's', 'k', .sdef = "1996.0"}, {KeyPress, 'i', 'a', .lo = 1, .hi = 40},
 	{DisplayEnabled, 'b', 'v', .def = 1}, {MessageEnabled, 'b', 'v'}, {DisplayMessage, 's', 'v'},
-	{FrontPanelLockout, 'b', 'v'}, {SetupSave, 'i', 'a'}, {SetupRecall, 'i', 'a'}, {SetupRecallPreset, 'b', 'a'},
-	{PowerOnSetup, 'i', 's'}, {InstrumentOptions, 's', 'k', .sdef = ""},
+	{FrontPanelLockout, 'b', 'v'},
+	{InstrumentOptions, 's', 'k', .sdef = ""},
 	{PowerlineFreq, 'd', 'v', .def = 60, .list = line_freqs}, {PowerlineFreqAutoEnabled, 'b', 'v'},
 	{ApertureTime, 'd', 'v', .def = 6, .lo = 1e-4, .hi = 60}, {ApertureTimeUnits, 'i', 'v', .def = 1, .lo = 0, .hi = 1},
-	{ServiceRequestEnableRegister, 'i', 'v', .lo = 0, .hi = 255}, {StatusByteRegister, 'i', 'c'},
-	{StandardEventRegister, 'i', 'c'}, {StandardEventEnableRegister, 'i', 'v', .lo = 0, .hi = 255},
-	{ClearEventRegisters, 'b', 'a'}, {ResetEnableRegisters, 'b', 'a'},
-	{MeasurementEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, {MeasurementEventRegister, 'i', 'c'},
-	{MeasurementConditionRegister, 'i', 'c'}, {OperationEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535},
-	{OperationEventRegister, 'i', 'c'}, {OperationConditionRegister, 'i', 'c'},
-	{QuestionableEventEnableRegister, 'i', 'v', .lo = 0, .hi = 65535}, {QuestionableEventRegister, 'i', 'c'},
-	{QuestionableConditionRegister, 'i', 'c'},
-	{ErrorQueueClear, 'b', 'a'}, {ErrorQueueNext, 's', 'c'}, {ErrorQueueAll, 's', 'c'}, {ErrorCodeNext, 'i', 'c'},
+	{ErrorQueueAll, 's', 'c'}, {ErrorCodeNext, 'i', 'c'},
 	{ErrorCodeAll, 's', 'c'}, {ErrorQueueCount, 'i', 'c'}, {SourceInterlockFailed, 'b', 'c'},
 	{CalibrationLocked, 'b', 'v', .def = 1}, {CalibrationCode, 's', 'v', .sdef = "KI006485"},
 	{CalibrationPointInitiate, 'i', 'a'}, {CalibrationConstants, 's', 'k', .sdef = ""}, {CalibrationSave, 'b', 'a'},
@@ -194,9 +176,8 @@ static const Attr attrs[] = {
 	{CalibrationSourceVoltsNegative, 'b', 'a'}, {CalibrationSourceVoltsNegativeValue, 'd', 'v'},
 	{CalibrationSourceVoltsZero, 'b', 'a'}, {CalibrationSourceVoltsZeroValue, 'd', 'v'},
 	{CalibrationSourceVoltsPositive, 'b', 'a'}, {CalibrationSourceVoltsPositiveValue, 'd', 'v'},
-	{CalibrationSourceConstants, 's', 'k', .sdef = ""}, {IdQueryResponse, 's', 'c'},
-	{EnabledErrors, 's', 'v'}, {DisabledErrors, 's', 'v'},
-	{LastReading, 'd', 'c'}, {LastMathResult, 'd', 'c'}, {LastRelativeResult, 'd', 'c'},
+	{CalibrationSourceConstants, 's', 'k', .sdef = ""},
+	{LastMathResult, 'd', 'c'}, {LastRelativeResult, 'd', 'c'},
 	{AdvancedFilterEnabled, 'b', 'v'}, {AdvancedFilterNtolerance, 'd', 'v', .def = 5, .lo = 0, .hi = 105},
 	{Resolution, 'd', 'v', .def = 5.5, .lo = 3.5, .hi = 6.5},
 	{DcvRange, 'd', 'v', .sent = 1, .coerce = 1, .def = 20, .list = volt_ranges}, {DcvRangeAutoEnabled, 'b', 'v', .def = 1},
@@ -494,23 +475,7 @@ API int KE6485_ConfigureSourceRamp(intptr_t h, int f, double range, int mode, do
 	return st < 0 ? st : SETS(s, {X_RAMP_MODE, mode}, {X_RAMP_START, start}, {X_RAMP_STOP, stop}, {X_RAMP_POINTS, n}, {X_PULSING, pulsing});
 }
 API int KE6485_ConfigureSourceInterlock(intptr_t h, unsigned short on) { SESSION(h); return SETS(s, {X_INTERLOCK, on}); }
-API int KE6485_EnableSource(intptr_t h, int gen, int action)
-{
-	SESSION(h);
-	if (action != 0 && action != ImmediateOn && action != ImmediateOff && action != ImmediateStandby)
-		return fail(s, IVI_ERROR_INVALID_VALUE, "output action %d", action);
-	int st = SETS(s, {X_GEN, gen});
-	if (st >= 0 && action) put(d, X_OUTPUT, action == ImmediateOn);
-	return st;
-}
-API int KE6485_ControlSource(intptr_t h, int state)
-{
-	SESSION(h);
-	if (state != 0 && state != 1) return fail(s, IVI_ERROR_INVALID_VALUE, "output state %d", state);
-	put(d, X_OUTPUT, state);
-	return 0;
-}
-API int KE6485_Disable(intptr_t h) { SESSION(h); put(d, X_OUTPUT, 0); d->state = 0; return 0; }
+API int KE6485_EnableSource(intptr_t h, int gen, int action) { SESSION(h); return enable_source(s, gen, action); }
 API int KE6485_EnableSRQEvents(intptr_t h, int on) { SESSION(h); d->srqon = on != 0; return 0; }
 
 /* Every buffered reading with the elements that format selects: reading, time, status, source. */
