@@ -126,7 +126,7 @@ static int dc(Sess *s, int f, int srange, double comp, double prot, int sense, i
 static int level(Sess *s, int f, double x)
 {
 	if (fabs(x) > (f ? 1.05 : 210)) return fail(s, UnsupportedRange, "level %g", x);
-	send(s->d, "SOUR:%s:MODE FIX;SOUR:%s:LEV %.10g", fn(f), fn(f), x);
+	send(s->d, "SOUR:%s:MODE FIX;SOUR:%s:IMM %.10g", fn(f), fn(f), x);
 	return 0;
 }
 
@@ -161,10 +161,11 @@ static double level_at(Dev *d, int k, int *f)
 {
 	const char *func = setting(d, "VOLT", "SOUR:FUNC");
 	if (!strcmp(func, "MEM")) {
-		int n = 0;
-		for (int loc = 1; loc <= 100; loc++) {
-			const char *p = setting(d, NULL, "SOUR:MEM:PNT%d", loc);
-			if (p && n++ == k % (int)fmax(1, NUM(d, 1, "SOUR:MEM:POIN"))) { *f = *p == 'C'; return atof(strchr(p, ',') + 1); }
+		int n = 0, loc;
+		for (loc = 1; loc <= 100; loc++) n += setting(d, NULL, "SOUR:LIST:POIN%d", loc) != NULL;
+		for (loc = 1, k %= n ? n : 1; loc <= 100; loc++) {
+			const char *p = setting(d, NULL, "SOUR:LIST:POIN%d", loc);
+			if (p && !k--) { *f = *p == 'C'; return atof(strchr(p, ',') + 1); }
 		}
 		*f = 0;
 		return 0;
@@ -184,7 +185,7 @@ static double level_at(Dev *d, int k, int *f)
 		for (int j = k % n; j--; ) p = strchr(p, ',') + 1;
 		return atof(p);
 	}
-	return NUM(d, 0, "SOUR:%s:LEV", fn(*f));
+	return NUM(d, 0, "SOUR:%s:IMM", fn(*f));
 }
 
 /* Point k through the load: voltage, current, resistance and time, with its flags. */
@@ -211,7 +212,7 @@ static void measure(Dev *d, int k, double *r)
 static void initiate(Dev *d)
 {
 	int n = (int)(fmax(1, NUM(d, 1, "ARM:COUN")) * fmax(1, NUM(d, 1, "TRIG:COUN")));
-	if (!strcmp(setting(d, "OFF", "SYST:TIME:RES:AUTO"), "ON")) d->t0 = now();
+	if (!strcmp(setting(d, "OFF", "SENS:DIAG:TIM:RES:AUTO"), "ON")) d->t0 = now();
 	d->reg[1][0] = 0;
 	d->nrd = 0;
 	for (int k = 0; k < n && k < NRD; k++) {
@@ -235,6 +236,7 @@ static int command24xx(Dev *d, const char *hdr, const char *arg, char *ans)
 	if (!strcmp(hdr, "INIT")) initiate(d);
 	else if (!strcmp(hdr, "ABOR")) d->state = d->nrd = 0;
 	else if (!strcmp(hdr, "TRAC:CLE")) d->nbuf = 0;
+	else if (!strcmp(hdr, "SENS:DIAG:TIM:RES")) d->t0 = now();
 	else if (!strcmp(hdr, "READ?") || (!strcmp(hdr, "FETC?") && d->state == 2)) {
 		if (hdr[0] == 'R') initiate(d);
 		for (int k = 0, len = 0; k < d->nrd && len < 2000; k++)
@@ -398,7 +400,7 @@ API int Ke24xx_ConfigureSourceLevel(intptr_t h, int f, double x, int update)
 	int st = function(s, f);
 	if (st < 0 || (f = st, st = code(s, update, 2)) < 0) return st;
 	if (fabs(x) > (f ? 1.05 : 210)) return fail(s, UnsupportedRange, "level %g", x);
-	send(d, "SOUR:%s:%s %.10g", fn(f), update ? "TRIG" : "LEV", x);
+	send(d, "SOUR:%s:%s %.10g", fn(f), update ? "TRIG" : "IMM", x);
 	return 0;
 }
 API int Ke24xx_ConfigureSourceSweep(intptr_t h, int f, int spacing, int dir, int ranging, double start, double stop, int n)
@@ -423,25 +425,24 @@ API int Ke24xx_ConfigureOutputOffMode(intptr_t h, int mode)
 	if (st >= 0) send(d, "OUTP:SMOD %s", modes[mode]);
 	return st;
 }
-API int Ke24xx_UseMemorySweepMode(intptr_t h) { SESSION(h); send(d, "SOUR:FUNC MEM"); return 0; }
+API int Ke24xx_UseMemorySweepMode(intptr_t h) { SESSION(h); send(d, "SOUR:LIST:TYPE MEM;SOUR:FUNC MEM"); return 0; }
 /* Memory locations 1 to 100 keep a source function, level and compliance each. */
 API int Ke24xx_SaveMemSweepPoint(intptr_t h, int loc)
 {
 	SESSION(h);
 	if (loc < 1 || loc > 100) return fail(s, UnsupportedRange, "memory location %d", loc);
 	int f = !strcmp(setting(d, "VOLT", "SOUR:FUNC"), "CURR");
-	send(d, "SOUR:MEM:PNT%d %s,%s,%s;SOUR:MEM:POIN %d", loc, fn(f), setting(d, "0", "SOUR:%s:LEV", fn(f)),
-		setting(d, f ? "21" : "105e-6", "SENS:%s:PROT", fn(!f)), (int)fmax(loc, NUM(d, 0, "SOUR:MEM:POIN")));
+	send(d, "SOUR:LIST:POIN%d %s,%s,%s", loc, fn(f), setting(d, "0", "SOUR:%s:IMM", fn(f)), setting(d, f ? "21" : "105e-6", "SENS:%s:PROT", fn(!f)));
 	return 0;
 }
 API int Ke24xx_RecallMemSweepPoint(intptr_t h, int loc)
 {
 	SESSION(h);
-	const char *p = loc >= 1 && loc <= 100 ? setting(d, NULL, "SOUR:MEM:PNT%d", loc) : NULL;
+	const char *p = loc >= 1 && loc <= 100 ? setting(d, NULL, "SOUR:LIST:POIN%d", loc) : NULL;
 	if (!p) return fail(s, UnsupportedRange, "memory location %d holds no point", loc);
 	char f[8], lev[32], comp[32];
 	sscanf(p, "%7[^,],%31[^,],%31s", f, lev, comp);
-	send(d, "SOUR:FUNC %s;SOUR:%s:MODE FIX;SOUR:%s:LEV %s;SENS:%s:PROT %s", f, f, f, lev, fn(*f == 'V'), comp);
+	send(d, "SOUR:LIST:INQ %d;SOUR:FUNC %s;SOUR:%s:MODE FIX;SOUR:%s:IMM %s;SENS:%s:PROT %s", loc, f, f, f, lev, fn(*f == 'V'), comp);
 	return 0;
 }
 
@@ -528,13 +529,13 @@ API int Ke24xx_ConfigureDigitalOutput(intptr_t h, int bit4, int polarity)
 	static const char *modes[] = {"NORM", "EOT", "BUSY"};
 	int st = code(s, bit4, 3);
 	if (st < 0 || (st = code(s, polarity, 2)) < 0) return st;
-	send(d, "SOUR2:BSIZ %d;SOUR2:TTL4:MODE %s;SOUR2:TTL4:BST %s", bit4 ? 3 : 4, modes[bit4], polarity ? "HI" : "LO");
+	send(d, "OUTP:TSCR %s;OUTP:TSCR:POL %s", modes[bit4], polarity ? "HI" : "LO");
 	return 0;
 }
 API int Ke24xx_SetDigitalOutput(intptr_t h, int x)
 {
 	SESSION(h);
-	int size = (int)NUM(d, 4, "SOUR2:BSIZ");
+	int size = strcmp(setting(d, "NORM", "OUTP:TSCR"), "NORM") ? 3 : 4; /* bit 4 serves EOT or BUSY */
 	if (x < 0 || x >= 1 << size) return fail(s, DigvalLargerThanPortSize, "%d on a %d-bit port", x, size);
 	send(d, "SOUR2:TTL %d", x);
 	return 0;
@@ -566,61 +567,62 @@ API int Ke24xx_ConfigureDisplayResolution(intptr_t h, int digits)
 {
 	SESSION(h);
 	if (digits < 4 || digits > 7) return fail(s, UnsupportedRange, "display resolution %d", digits);
-	send(d, "DISP:DIG %d", digits);
+	send(d, "DISP:RES %d", digits);
 	return 0;
 }
-API int Ke24xx_EnableDisplay(intptr_t h, unsigned short on) { SESSION(h); send(d, "DISP:ENAB %s", ON(on)); return 0; }
+API int Ke24xx_EnableDisplay(intptr_t h, unsigned short on) { SESSION(h); send(d, "DISP %s", ON(on)); return 0; }
 /* Shows a message in window 1 (top line, 20 characters) or 2 (bottom line, 32 characters). */
 API int Ke24xx_EnableDisplayMessage(intptr_t h, int window, int mode, const char *msg)
 {
 	SESSION(h);
 	int st = code(s, window - 1, 2);
 	if (st < 0 || (st = code(s, mode, 2)) < 0) return st;
-	send(d, "DISP:WIND%d:TEXT:DATA \"%.*s\";DISP:WIND%d:TEXT:STAT %s", window, window == 1 ? 20 : 32, msg ? msg : "", window, ON(mode));
+	send(d, "DISP:WIND%d:MESS \"%.*s\";DISP:WIND%d:MESS:STAT %s", window, window == 1 ? 20 : 32, msg ? msg : "", window, ON(mode));
 	return 0;
 }
-API int Ke24xx_EnableRemoteSensing(intptr_t h, unsigned short on) { SESSION(h); send(d, "SYST:RSEN %s", ON(on)); return 0; }
+API int Ke24xx_EnableRemoteSensing(intptr_t h, unsigned short on) { SESSION(h); send(d, "SENS:DIAG:REM:SENS %s", ON(on)); return 0; }
 API int Ke24xx_SelectGuardType(intptr_t h, int type)
 {
 	SESSION(h);
 	int st = code(s, type, 2);
-	if (st >= 0) send(d, "SYST:GUAR %s", type ? "OHMS" : "CABL");
+	if (st >= 0) send(d, "SENS:DIAG:GUAR:TYPE %s", type ? "OHMS" : "CABL");
 	return st;
 }
-API int Ke24xx_EnableBeeper(intptr_t h, unsigned short on) { SESSION(h); send(d, "SYST:BEEP:STAT %s", ON(on)); return 0; }
-API int Ke24xx_EnableAutoZero(intptr_t h, unsigned short on) { SESSION(h); send(d, "SYST:AZER %s", ON(on)); return 0; }
+API int Ke24xx_EnableBeeper(intptr_t h, unsigned short on) { SESSION(h); send(d, "SENS:DIAG:BEEP %s", ON(on)); return 0; }
+API int Ke24xx_EnableAutoZero(intptr_t h, unsigned short on) { SESSION(h); send(d, "SENS:DIAG:AZER:CACHE %s", ON(on)); return 0; }
 API int Ke24xx_SelectLineFrequency(intptr_t h, int freq)
 {
 	SESSION(h);
 	if (freq != 0 && freq != 50 && freq != 60) return fail(s, UnsupportedRange, "line frequency %d", freq);
-	if (freq) send(d, "SYST:LFR:AUTO OFF;SYST:LFR %d", freq);
-	else send(d, "SYST:LFR:AUTO ON");
+	if (freq) send(d, "SENS:DIAG:LFR:MODE %d", freq);
+	else send(d, "SENS:DIAG:LFR:MODE AUTO");
 	return 0;
 }
 API int Ke24xx_SelectTerminals(intptr_t h, int t)
 {
 	SESSION(h);
 	int st = code(s, t, 2);
-	if (st >= 0) send(d, "ROUT:TERM %s", t ? "REAR" : "FRON");
+	if (st >= 0) send(d, "SENS:DIAG:TER %s", t ? "REAR" : "FRON");
 	return st;
 }
 API int Ke24xx_SetAutoRangeChangeMode(intptr_t h, int mode)
 {
 	SESSION(h);
 	int st = code(s, mode, 2);
-	if (st >= 0) send(d, "SYST:RCM %s", mode ? "MULT" : "SING");
+	if (st >= 0) send(d, "SENS:DIAG:RANG %s", mode ? "MULT" : "SING");
 	return st;
 }
-API int Ke24xx_EnableAutoTimestampReset(intptr_t h, unsigned short on) { SESSION(h); send(d, "SYST:TIME:RES:AUTO %s", ON(on)); return 0; }
-API int Ke24xx_ResetTimestamp(intptr_t h) { SESSION(h); d->t0 = now(); return 0; }
+API int Ke24xx_EnableAutoTimestampReset(intptr_t h, unsigned short on) { SESSION(h); send(d, "SENS:DIAG:TIM:RES:AUTO %s", ON(on)); return 0; }
+API int Ke24xx_ResetTimestamp(intptr_t h) { SESSION(h); send(d, "SENS:DIAG:TIM:RES"); return 0; }
 /* Erases what the battery keeps: the saved setups, memory points and the buffer. */
 API int Ke24xx_ResetBatteryBackRAM(intptr_t h)
 {
 	SESSION(h);
+	send(d, "SENS:DIAG:BATT:RAM");
 	for (int i = 0; i < 5; i++) { free(d->saved[i]); d->saved[i] = NULL; }
 	for (int loc = 1; loc <= 100; loc++) {
 		char key[24];
-		snprintf(key, sizeof key, "SOUR:MEM:PNT%d", loc);
+		snprintf(key, sizeof key, "SOUR:LIST:POIN%d", loc);
 		for (int i = 0; i < d->nscpi; i++)
 			if (!strcmp(d->key[i], key)) { free(d->key[i]); free(d->val[i]); d->key[i] = d->key[--d->nscpi]; d->val[i] = d->val[d->nscpi]; }
 	}
@@ -640,6 +642,7 @@ API int Ke24xx_SaveSetup(intptr_t h, int n)
 	}
 	free(d->saved[n]);
 	d->saved[n] = text;
+	send(d, "SENS:DIAG:SAVE %d", n);
 	return 0;
 }
 API int Ke24xx_RecallSetup(intptr_t h, int n)
@@ -649,6 +652,7 @@ API int Ke24xx_RecallSetup(intptr_t h, int n)
 	if (st < 0) return st;
 	if (!d->saved[n]) return fail(s, DeviceError, "setup %d was never saved", n);
 	scpi_restore(d, d->saved[n]);
+	send(d, "SENS:DIAG:REC %d", n);
 	return 0;
 }
 /* The setup the instrument takes at power-on: a saved one, or the defaults (-1 or -2). */
@@ -657,8 +661,7 @@ API int Ke24xx_SelectPOSetup(intptr_t h, int n)
 	SESSION(h);
 	if (n < -2 || n > 4) return fail(s, UnsupportedRange, "setup %d", n);
 	d->poweron = n < 0 ? 0 : n + 1;
-	if (n < 0) send(d, "SYST:POS RST");
-	else send(d, "SYST:POS SAV%d", n);
+	send(d, "SENS:DIAG:POW %d", n);
 	return 0;
 }
 

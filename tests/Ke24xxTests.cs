@@ -41,10 +41,10 @@ namespace Dalsatec.Tests
 			using (Ke24xx k = new Ke24xx(name, true, true))
 			{
 				Assert.StartsWith("SIMULATED INSTRUMENTS,MODEL 2400,", Query(k, "*IDN?"));
-				k.WriteInstrData("SOUR:VOLT:LEV 2.5");
+				k.WriteInstrData("SOUR:VOLT:IMM 2.5");
 			}
 			using (Ke24xx k = new Ke24xx(name, true, false))
-				Assert.Equal("2.5", Query(k, "SOUR:VOLT:LEV?"));
+				Assert.Equal("2.5", Query(k, "SOUR:VOLT:IMM?"));
 		}
 
 		[Fact]
@@ -78,7 +78,7 @@ namespace Dalsatec.Tests
 				Assert.Equal(5 / Load, r[0], 12);
 				k.Configure_DC_IV(K._1mARange, 10, 1e-3, K._20VRange, K.MediumSpeed);
 				k.Configure_DC_VI(K._2VRange, 1e-3, 20, 1.5, K._1mARange, K.SlowSpeed);
-				Assert.Equal("1.5", Query(k, "SOUR:VOLT:LEV?"));
+				Assert.Equal("1.5", Query(k, "SOUR:VOLT:IMM?"));
 				Fails(K.UnsupportedRange, () => k.Configure_DC_IV(K._1mARange, 10, 1e-3, 40, K.MediumSpeed));
 			}
 		}
@@ -136,7 +136,7 @@ namespace Dalsatec.Tests
 				k.Read(K.ReadVoltage, out n, r);
 				Assert.Equal(new double[] { 1, 4 }, new[] { r[0], r[1] });
 				k.RecallMemSweepPoint(1);
-				Assert.Equal("0.001", Query(k, "SOUR:CURR:LEV?"));
+				Assert.Equal("0.001", Query(k, "SOUR:CURR:IMM?"));
 				Fails(K.UnsupportedRange, () => k.RecallMemSweepPoint(3));
 			}
 		}
@@ -283,7 +283,7 @@ namespace Dalsatec.Tests
 				k.ConfigureDisplayResolution(K.Display55Digits);
 				k.EnableDisplay(true);
 				k.EnableDisplayMessage(K.DisplayTopLine, K.DisplayMessageMode, "MEASURING");
-				Assert.Equal("\"MEASURING\"", Query(k, "DISP:WIND1:TEXT:DATA?"));
+				Assert.Equal("\"MEASURING\"", Query(k, "DISP:WIND1:MESS?"));
 				k.EnableRemoteSensing(true);
 				k.SelectGuardType(K.GuardOhms);
 				k.EnableBeeper(false);
@@ -294,16 +294,16 @@ namespace Dalsatec.Tests
 				k.EnableAutoTimestampReset(true);
 				k.ResetTimestamp();
 				Assert.Equal(new[] { "6", "ON", "OHMS", "50", "REAR", "MULT" },
-					new[] { Query(k, "DISP:DIG?"), Query(k, "SYST:RSEN?"), Query(k, "SYST:GUAR?"), Query(k, "SYST:LFR?"), Query(k, "ROUT:TERM?"), Query(k, "SYST:RCM?") });
+					new[] { Query(k, "DISP:RES?"), Query(k, "SENS:DIAG:REM:SENS?"), Query(k, "SENS:DIAG:GUAR:TYPE?"), Query(k, "SENS:DIAG:LFR:MODE?"), Query(k, "SENS:DIAG:TER?"), Query(k, "SENS:DIAG:RANG?") });
 				k.SaveSetup(K.UserSetup1);
 				k.reset();
 				k.RecallSetup(K.UserSetup1);
-				Assert.Equal("REAR", Query(k, "ROUT:TERM?"));
+				Assert.Equal("REAR", Query(k, "SENS:DIAG:TER?"));
 				k.SelectPOSetup(K.UserSetup1);
 			}
 			using (Ke24xx k = Open(10))
 			{
-				Assert.Equal("OHMS", Query(k, "SYST:GUAR?"));
+				Assert.Equal("OHMS", Query(k, "SENS:DIAG:GUAR:TYPE?"));
 				k.ResetBatteryBackRAM();
 				Fails(K.DeviceError, () => k.RecallSetup(K.UserSetup1));
 				Fails(K.UnsupportedRange, () => k.SelectLineFrequency(55));
@@ -364,9 +364,9 @@ namespace Dalsatec.Tests
 		{
 			using (Ke24xx k = Open(12))
 			{
-				k.WriteInstrData("SOUR:VOLT:LEV 1");
+				k.WriteInstrData("SOUR:VOLT:IMM 1");
 				k.reset();
-				k.WriteInstrData("SOUR:VOLT:LEV?");
+				k.WriteInstrData("SOUR:VOLT:IMM?");
 				k.WriteInstrData("BAD?");
 				int code;
 				StringBuilder sb = new StringBuilder(256);
