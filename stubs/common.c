@@ -117,7 +117,6 @@ typedef struct {
 	const char *idn;    /* the instrument's *IDN? answer */
 	const Attr *at; int nat;
 	const Text *texts;  /* the driver's own status texts, ended by a NULL text */
-	void (*reset)(Dev *d); /* the driver's part of the power-on state, or NULL */
 	/* the driver's own SCPI commands and queries (hdr ends in '?'); 1 when handled */
 	int (*command)(Dev *d, const char *hdr, const char *arg, char *ans);
 	/* computed and action attributes: get (set 0) or set (set 1) */
@@ -333,7 +332,6 @@ static void dev_reset(Dev *d)
 	d->nrd = d->state = 0;
 	d->srqon = 0;
 	d->srq = 0;
-	if (M.reset) M.reset(d);
 }
 
 /* The state that init with Reset_Device and a power cycle give. */
@@ -517,16 +515,6 @@ static int check(Sess *s, const Attr *a, double *x)
 			snprintf(s->co[s->nco++], 160, "Attribute %d was coerced from %g to %g", a->id, *x, *l);
 		*x = *l;
 	}
-	return 0;
-}
-
-/* Writes a number into the store under id after checking it. */
-static U int set(Sess *s, int id, double x)
-{
-	const Attr *a = attr(id);
-	int st = check(s, a, &x);
-	if (st < 0) return st;
-	s->d->v[attr_index(id)].d = x;
 	return 0;
 }
 

@@ -750,5 +750,5 @@ API int Ke24xx_ClearErrorQueue(intptr_t h) { SESSION(h); d->neq = 0; return 0; }
 
 static const Model M = {
 	"MODEL 24", "SIMULATED INSTRUMENTS,MODEL 2400,0000003,C01 (stand-in)",
-	NULL, 0, texts, NULL, command24xx, NULL, NULL, NULL, 5,
+	NULL, 0, texts, command24xx, NULL, NULL, NULL, 5,
 };

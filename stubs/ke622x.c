@@ -633,5 +633,5 @@ API int KE622X_ReadInstrDataRemote(intptr_t h, int n, char *buf, int *nread) { S
 
 static const Model M = {
 	"MODEL 622", "SIMULATED INSTRUMENTS,MODEL 6221,0000001,A01 (stand-in)",
-	attrs, sizeof attrs / sizeof *attrs, NULL, NULL, command622x, special622x, acquire622x, events622x, 5,
+	attrs, sizeof attrs / sizeof *attrs, NULL, command622x, special622x, acquire622x, events622x, 5,
 };

@@ -498,5 +498,5 @@ API int KE6485_FetchBufferData(intptr_t h, int format, int max, int size, double
 
 static const Model M = {
 	"MODEL 6485", "SIMULATED INSTRUMENTS,MODEL 6485,0000002,B01 (stand-in)",
-	attrs, sizeof attrs / sizeof *attrs, NULL, NULL, command6485, special6485, acquire6485, events6485, 3,
+	attrs, sizeof attrs / sizeof *attrs, NULL, command6485, special6485, acquire6485, events6485, 3,
 };
