@@ -714,14 +714,14 @@ static int stb(Dev *d)
 }
 
 /* Latches the measurement and operation conditions into their event registers. */
-static void conditions(Dev *d, int meas)
+static void conditions(Dev *d)
 {
 	int comp = 0, over = 0;
 	for (int i = 0; i < d->nrd; i++) {
 		comp |= (int)d->rd[i][3] & F_COMPLIANCE;
 		over |= (int)d->rd[i][3] & F_OVERFLOW;
 	}
-	d->reg[1][0] = meas | (d->nrd ? 64 : 0) | (over ? 128 : 0) | (d->nbuf ? 256 : 0)
+	d->reg[1][0] = (d->nrd ? 64 : 0) | (over ? 128 : 0) | (d->nbuf ? 256 : 0)
 		| (d->nbuf >= (int)G(d, BufSize) ? 512 : 0) | (comp ? 16384 : 0);
 	d->reg[2][0] = d->state == 1 ? 32 : 1024;
 	for (int r = 1; r < 3; r++) d->reg[r][1] |= d->reg[r][0];
@@ -740,7 +740,7 @@ static void acquire(Sess *s)
 			memcpy(d->buf[d->nbuf++], d->rd[i], sizeof d->rd[i]);
 	}
 	d->state = 2;
-	conditions(d, 0);
+	conditions(d);
 }
 
 /* The number of readings that TriggerCount and SampleCount ask for. */
@@ -767,7 +767,7 @@ static int wait_done(intptr_t h, Sess **ps, int max_ms)
 
 static int initiate(Sess *s)
 {
-	if ((int)G(s->d, TriggerSource) == SoftwareTrig) { s->d->state = 1; s->d->nrd = 0; conditions(s->d, 0); }
+	if ((int)G(s->d, TriggerSource) == SoftwareTrig) { s->d->state = 1; s->d->nrd = 0; conditions(s->d); }
 	else acquire(s);
 	return 0;
 }
@@ -809,7 +809,7 @@ API int P(SendSoftwareTrigger)(intptr_t h)
 	acquire(s);
 	return 0;
 }
-API int P(Abort)(intptr_t h) { SESSION(h); d->state = d->nrd = 0; conditions(d, 0); return 0; }
+API int P(Abort)(intptr_t h) { SESSION(h); d->state = d->nrd = 0; conditions(d); return 0; }
 API int P(FetchMultiPoint)(intptr_t h, int max, int size, double *arr, int *n) { SESSION(h); return fetch_points(h, s, max, size, arr, n); }
 API int P(FetchMultiPointChar)(intptr_t h, int max, int size, char *buf, int *n) { SESSION(h); return fetch_chars(h, s, max, size, buf, n); }
 API int P(ReadMultiPoint)(intptr_t h, int max, int size, double *arr, int *n) { SESSION(h); initiate(s); return fetch_points(h, s, max, size, arr, n); }
@@ -982,6 +982,7 @@ API int P(StepCount)(double start, double stop, double step)
 	{ErrorElaboration, 's', 'c'}, {LogicalName, 's', 'k', .sdef = ""}, {IoResourceDescriptor, 's', 'c'}, \
 	{IoSessionType, 's', 'k', .sdef = "VISA"}, {IoSession, 'p', 's'}, {IdQueryResponse, 's', 'c'}, \
 	{ReadyForSoftwareTrigger, 'b', 'c'}, {TriggerClear, 'b', 'a'}, {LastReading, 'd', 'c'}, \
+	{LastMathResult, 'd', 'c'}, {FilterCountActual, 'i', 'c'}, \
 	{BufClear, 'b', 'a'}, {BufFreeBytes, 'i', 'c'}, {BufInuseCount, 'i', 'c'}, {SetupSave, 'i', 'a'}, \
 	{SetupRecall, 'i', 'a'}, {SetupRecallPreset, 'b', 'a'}, {PowerOnSetup, 'i', 's'}, \
 	{ServiceRequestEnableRegister, 'i', 'v', .lo = 0, .hi = 255}, {StatusByteRegister, 'i', 'c'}, \
@@ -1042,7 +1043,8 @@ static int ivi_special(Sess *s, const Attr *a, int set, Val *v, int *st)
 	case BufFreeBytes: v->d = (G(d, BufSize) - d->nbuf) * 4 * sizeof(double); return 1;
 	case TriggerClear: if (d->state == 1) d->state = 0; return 1;
 	case ReadyForSoftwareTrigger: v->d = d->state == 1; return 1;
-	case LastReading: v->d = d->nrd ? d->rd[d->nrd - 1][0] : 0; return 1;
+	case LastReading: case LastMathResult: v->d = d->nrd ? d->rd[d->nrd - 1][0] : 0; return 1;
+	case FilterCountActual: v->d = G(d, FilterEnabled) ? fmin(G(d, FilterCount), d->nrd) : 0; return 1;
 	case SetupSave: *st = save_setup(s, (int)v->d); return 1;
 	case SetupRecall: *st = recall_setup(s, (int)v->d); return 1;
 	case SetupRecallPreset: dev_reset(d); return 1;

@@ -139,11 +139,11 @@ static const Attr attrs[] = {
 	{PowerlineFreq, 'd', 'v', .def = 60, .list = line_freqs},
 	{FilterWindow, 'd', 'v', .lo = 0, .hi = 10}, {FilterEnabled, 'b', 'v'},
 	{FilterType, 'i', 'v', .def = FilterMoving, .lo = 0, .hi = 1}, {FilterCount, 'i', 'v', .def = 10, .lo = 1, .hi = 300},
-	{FilterCountActual, 'i', 'c'}, {AdvancedFilterEnabled, 'b', 'v'},
+	{AdvancedFilterEnabled, 'b', 'v'},
 	{AdvancedFilterNtolerance, 'i', 'v', .def = 5, .lo = 0, .hi = 100},
 	{MathEnabled, 'b', 'v'}, {MathFunction, 'i', 'v', .def = MathMxb, .lo = 1, .hi = 2},
 	{MxbMFactor, 'd', 'v', .def = 1, .lo = -1e12, .hi = 1e12}, {MxbBOffset, 'd', 'v', .lo = -1e12, .hi = 1e12},
-	{FreshMathResult, 'd', 'c'}, {LastMathResult, 'd', 'c'},
+	{FreshMathResult, 'd', 'c'},
 	{BufStatisticsFormat, 'i', 'v', .lo = 0, .hi = 4}, {BufElements, 'i', 'v', .def = 1, .lo = 0, .hi = 16383},
 	{BufTimestampForm, 'i', 'v', .lo = 0, .hi = 1},
 	{BufDataSource, 'i', 'v', .lo = 0, .hi = 1}, {BufDataControl, 'i', 'v', .lo = 0, .hi = 1},
@@ -361,8 +361,6 @@ static int special622x(Sess *s, const Attr *a, int set, Val *v)
 	if (ivi_special(s, a, set, v, &st)) return st;
 	switch (id) {
 	case FreshReading: case FreshMathResult: v->d = reading(d, 0, &cur, &f); break;
-	case LastMathResult: v->d = d->nrd ? d->rd[d->nrd - 1][0] : 0; break;
-	case FilterCountActual: v->d = G(d, FilterEnabled) ? fmin(G(d, FilterCount), d->nrd) : 0; break;
 	case SourceComplianceState: volts(G(d, X_OUTPUT) ? source_at(d, 0, 0, &cur) : 0, G(d, SourceCurrentCompliance), &f); v->d = f; break;
 	case SourceInterlockTripped: v->d = 0; break; /* the simulated fixture keeps the interlock closed */
 	case DcondCount: v->d = step_count(G(d, DcondStartCurrentVal), G(d, DcondStopCurrentVal), G(d, DcondStepCurrentVal)); break;

@@ -137,7 +137,7 @@ static const Attr attrs[] = {
 	{DcvGuardEnabled, 'b', 'v'}, {DcvExtFeedbackEnabled, 'b', 'v'}, {DciDampEnabled, 'b', 'v'}, {ResGuardEnabled, 'b', 'v'},
 	{AutoDischargeEnabled, 'b', 'v'}, {AutoDischargeLevel, 'd', 'v', .def = 2e-6, .lo = -2.1e-6, .hi = 2.1e-6},
 	{FilterEnabled, 'b', 'v'}, {FilterType, 'i', 'v', .def = FilterRepeating, .lo = 1, .hi = 3},
-	{FilterCount, 'i', 'v', .def = 10, .lo = 2, .hi = 100}, {FilterCountActual, 'i', 'c'},
+	{FilterCount, 'i', 'v', .def = 10, .lo = 2, .hi = 100},
 	{MedianFilterEnabled, 'b', 'v'}, {MedianFilterRank, 'i', 'v', .def = 1, .lo = 1, .hi = 5},
 	{RelativeEnabled, 'b', 'v'}, {RelativeReference, 'd', 'v', .lo = -1e12, .hi = 1e12},
 	{MathEnabled, 'b', 'v'}, {MathFunction, 'i', 'v', .def = MathMxb, .lo = 1, .hi = 4},
@@ -177,7 +177,7 @@ static const Attr attrs[] = {
 	{CalibrationSourceVoltsZero, 'b', 'a'}, {CalibrationSourceVoltsZeroValue, 'd', 'v'},
 	{CalibrationSourceVoltsPositive, 'b', 'a'}, {CalibrationSourceVoltsPositiveValue, 'd', 'v'},
 	{CalibrationSourceConstants, 's', 'k', .sdef = ""},
-	{LastMathResult, 'd', 'c'}, {LastRelativeResult, 'd', 'c'},
+	{LastRelativeResult, 'd', 'c'},
 	{AdvancedFilterEnabled, 'b', 'v'}, {AdvancedFilterNtolerance, 'd', 'v', .def = 5, .lo = 0, .hi = 105},
 	{Resolution, 'd', 'v', .def = 5.5, .lo = 3.5, .hi = 6.5},
 	{DcvRange, 'd', 'v', .sent = 1, .coerce = 1, .def = 20, .list = volt_ranges}, {DcvRangeAutoEnabled, 'b', 'v', .def = 1},
@@ -293,9 +293,7 @@ static int special6485(Sess *s, const Attr *a, int set, Val *v)
 	static char text[NEQ * 90];
 	if (ivi_special(s, a, set, v, &st)) return st;
 	switch (a->id) {
-	case LastMathResult: v->d = d->nrd ? d->rd[d->nrd - 1][0] : 0; break;
 	case LastRelativeResult: v->d = d->nrd ? process(d, d->nrd - 1, 1, &volts, &f) : 0; break;
-	case FilterCountActual: v->d = G(d, FilterEnabled) ? fmin(G(d, FilterCount), d->nrd) : 0; break;
 	case Limit1TestFail: v->d = (lim & (Lowlimit1Fail | Highlimit1Fail)) != 0; break;
 	case Limit2TestFail: v->d = (lim & (Lowlimit2Fail | Highlimit2Fail)) != 0; break;
 	case ClimitClear: put(d, X_LIMIT_FAIL, 0); break;
