@@ -76,10 +76,11 @@ typedef struct { double d; char *s; } Val;
  * inherent option of the session), x (a plain field of the instrument, not an attribute).
  * Numbers outside lo..hi fail with RangeCheck on; sentinels -1..-3 pass where sent is set.
  * A list either names the accepted values (coerce 0) or ranges that a value goes up to (1).
+ * A plain field has the name of the parameter that sets it, for the texts that name it.
  */
 #define END 1e300 /* ends a list of values */
 typedef struct {
-	int id; char type, kind, sent, coerce; double def, lo, hi; const double *list; const char *sdef;
+	int id; char type, kind, sent, coerce; double def, lo, hi; const double *list; const char *sdef, *name;
 } Attr;
 
 #define NRD 4096
@@ -99,7 +100,7 @@ typedef struct Dev {
 	unsigned srq; int srqon, opc;
 	double rd[NRD][4]; int nrd, state; /* last acquisition; state 0 idle, 1 waiting trigger, 2 done */
 	double buf[NRD][4]; int nbuf;
-	double t0;
+	double t0, tnext;              /* the clock's zero; the earliest time of the next reading */
 	int poweron; /* the setup recalled at power-on, plus one; 0 for the defaults */
 } Dev;
 
@@ -497,22 +498,37 @@ static int option_index(int id)
 	return -1;
 }
 
+/* What a text names a value by: its attribute id, or the parameter that sets a plain field. */
+static const char *subject(const Attr *a, const char *word)
+{
+	static char text[48];
+	if (a->kind == 'x') return a->name;
+	snprintf(text, sizeof text, "%s %d", word, a->id);
+	return text;
+}
+
+/* Leaves a coercion record when RecordCoercions is on. */
+static void coerced(Sess *s, const Attr *a, double from, double to)
+{
+	if (s->opt[4] && s->nco < 16)
+		snprintf(s->co[s->nco++], 160, "%s was coerced from %g to %g", subject(a, "Attribute"), from, to);
+}
+
 /* Checks a value for an attribute (range, accepted values) and coerces it; 0 or a failure. */
 static int check(Sess *s, const Attr *a, double *x)
 {
 	if (a->type == 'b') *x = *x != 0;
-	if (a->type == 'i' && *x != floor(*x)) return fail(s, IVI_ERROR_INVALID_VALUE, "%g for attribute %d", *x, a->id);
+	if (a->type == 'i' && *x != floor(*x)) return fail(s, IVI_ERROR_INVALID_VALUE, "%g for %s", *x, subject(a, "attribute"));
 	if (a->sent && *x < 0 && *x >= -3 && *x == floor(*x)) return 0;
 	if (!s->opt[0]) return 0;
 	if (a->lo < a->hi && (*x < a->lo || *x > a->hi))
-		return fail(s, IVI_ERROR_INVALID_VALUE, "%g for attribute %d, accepted %g to %g", *x, a->id, a->lo, a->hi);
+		return fail(s, IVI_ERROR_INVALID_VALUE, "%g for %s, accepted %g to %g", *x, subject(a, "attribute"), a->lo, a->hi);
 	if (!a->list) return 0;
 	const double *l = a->list;
 	while (*l != END && (a->coerce ? fabs(*x) > *l * (1 + 1e-9) : fabs(*x - *l) > 1e-12)) l++;
-	if (*l == END) return fail(s, IVI_ERROR_INVALID_VALUE, "%g for attribute %d", *x, a->id);
+	if (*l == END) return fail(s, IVI_ERROR_INVALID_VALUE, "%g for %s", *x, subject(a, "attribute"));
 	if (a->coerce && fabs(*x) != *l) {
-		if (s->opt[4] && s->nco < 16)
-			snprintf(s->co[s->nco++], 160, "Attribute %d was coerced from %g to %g", a->id, *x, *l);
+		coerced(s, a, *x, *l);
 		*x = *l;
 	}
 	return 0;
@@ -687,17 +703,31 @@ API int P(error_query)(intptr_t h, int *code, char *msg)
 #ifdef IVI
 
 typedef struct { int id; double x; } IdVal;
-/* Checks every value first, then writes them all: a Configure call sets all or nothing. */
+/* Checks every value first, then writes them all: a Configure call sets all or nothing, and
+   a refused one leaves no coercion record. */
 static int setn(Sess *s, int n, IdVal *p)
 {
+	int nco = s->nco;
 	for (int i = 0; i < n; i++) {
 		int st = check(s, attr(p[i].id), &p[i].x);
-		if (st < 0) return st;
+		if (st < 0) { s->nco = nco; return st; }
 	}
 	for (int i = 0; i < n; i++) put(s->d, p[i].id, p[i].x);
 	return 0;
 }
 #define SETS(s, ...) setn(s, sizeof((IdVal[]){__VA_ARGS__}) / sizeof(IdVal), (IdVal[]){__VA_ARGS__})
+
+/* A call of several steps sets all or nothing too: keep() saves the settings and the coercion
+   records before its first step, done() puts them back when a step failed. */
+static Val *kept;
+static int kept_nco;
+static U void keep(Sess *s) { kept = store_copy(s->d->v); kept_nco = s->nco; }
+static U int done(Sess *s, int st)
+{
+	if (st < 0) { store_free(s->d->v); s->d->v = kept; s->nco = kept_nco; }
+	else store_free(kept);
+	return st;
+}
 
 #define OVER_RANGE 9.9e37
 enum { F_COMPLIANCE = 1, F_OVERFLOW = 2 };
@@ -727,11 +757,12 @@ static void conditions(Dev *d)
 	for (int r = 1; r < 3; r++) d->reg[r][1] |= d->reg[r][0];
 }
 
-/* Takes the readings of one acquisition and feeds the buffer when it is enabled. */
+/* Takes the readings of one acquisition and feeds the buffer when it is enabled. It starts
+   now, or where the last one's sample intervals end when they run beyond now. */
 static void acquire(Sess *s)
 {
 	Dev *d = s->d;
-	double t = now() - d->t0;
+	double t = fmax(now() - d->t0, d->tnext);
 	d->nrd = 0;
 	M.acquire(s, d);
 	for (int i = 0; i < d->nrd; i++) {
@@ -739,6 +770,7 @@ static void acquire(Sess *s)
 		if (G(d, BufDataControl) && d->nbuf < (int)G(d, BufSize) && d->nbuf < NRD)
 			memcpy(d->buf[d->nbuf++], d->rd[i], sizeof d->rd[i]);
 	}
+	if (d->nrd) d->tnext = d->rd[d->nrd - 1][1] + G(d, SampleInterval);
 	d->state = 2;
 	conditions(d);
 }

@@ -185,23 +185,35 @@ static const Attr attrs[] = {
 	{MessageEnabled, 'b', 'v'}, {DisplayEnabled, 'b', 'v', .def = 1}, {InstrumentOptions, 's', 'k', .sdef = ""},
 	{PowerlineCycles, 'd', 'v', .def = 5, .lo = 0.01, .hi = 60}, {KeyClickEnabled, 'b', 'v', .def = 1},
 	{BeeperEnabled, 'b', 'v', .def = 1},
-	{X_OUTPUT, 'b', 'x'}, {X_GEN, 'i', 'x', .def = SourceDc, .list = generators}, {X_MODE, 'i', 'x'},
-	{X_SRC_FUNC, 'i', 'x', .def = DcCurrent, .list = source_functions}, {X_STANDBY, 'i', 'x', .def = 1, .lo = 0, .hi = 3},
-	{X_PULSING, 'b', 'x'}, {X_RAMP_POINTS, 'i', 'x', .def = 11, .lo = 1, .hi = 65535},
-	{X_PG_SHAPE, 'i', 'x', .def = 1, .lo = 1, .hi = 2}, {X_PG_START0, 'd', 'x', .lo = -MAXI, .hi = MAXI},
-	{X_PG_START1, 'd', 'x', .lo = -MAXI, .hi = MAXI}, {X_PG_DELTA0, 'd', 'x', .lo = -MAXI, .hi = MAXI},
-	{X_PG_DELTA1, 'd', 'x', .lo = -MAXI, .hi = MAXI}, {X_PG_MODE, 'i', 'x', .def = 1, .lo = 1, .hi = 2},
-	{X_WFM, 'i', 'x', .def = WfmSine, .list = waveforms}, {X_WFM_AMP, 'd', 'x', .def = 1e-3, .lo = 2e-12, .hi = MAXI},
-	{X_WFM_FREQ, 'd', 'x', .def = 1000, .lo = 1e-3, .hi = 1e5}, {X_WFM_OFFSET, 'd', 'x', .lo = -MAXI, .hi = MAXI},
-	{X_WFM_DUTY, 'd', 'x', .def = 50, .lo = 0, .hi = 100}, {X_WFM_DURATION, 'd', 'x', .sent = 1, .def = -1, .lo = 1e-4, .hi = 999999.999},
-	{X_PM_NAME, 's', 'x'}, {X_PM_PHASE, 'd', 'x', .lo = 0, .hi = 360}, {X_PM_CHANNEL, 'i', 'x', .def = 1, .lo = 1, .hi = 6},
+	{X_OUTPUT, 'b', 'x'}, {X_GEN, 'i', 'x', .def = SourceDc, .list = generators, .name = "Generator"}, {X_MODE, 'i', 'x'},
+	{X_SRC_FUNC, 'i', 'x', .def = DcCurrent, .list = source_functions, .name = "Function"},
+	{X_STANDBY, 'i', 'x', .def = 1, .lo = 0, .hi = 3, .name = "Standby_Mode"},
+	{X_PULSING, 'b', 'x'}, {X_RAMP_POINTS, 'i', 'x', .def = 11, .lo = 1, .hi = 65535, .name = "Step_Count"},
+	{X_PG_SHAPE, 'i', 'x', .def = 1, .lo = 1, .hi = 2, .name = "Shape"},
+	{X_PG_START0, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Start_Level_Phase_0"},
+	{X_PG_START1, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Start_Level_Phase_1"},
+	{X_PG_DELTA0, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Delta_Phase_0"},
+	{X_PG_DELTA1, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Delta_Phase_1"},
+	{X_PG_MODE, 'i', 'x', .def = 1, .lo = 1, .hi = 2, .name = "Phase_Delta_Mode"},
+	{X_WFM, 'i', 'x', .def = WfmSine, .list = waveforms, .name = "Waveform"},
+	{X_WFM_AMP, 'd', 'x', .def = 1e-3, .lo = 2e-12, .hi = MAXI, .name = "Amplitude"},
+	{X_WFM_FREQ, 'd', 'x', .def = 1000, .lo = 1e-3, .hi = 1e5, .name = "Frequency"},
+	{X_WFM_OFFSET, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "DC_Offset"},
+	{X_WFM_DUTY, 'd', 'x', .def = 50, .lo = 0, .hi = 100, .name = "Duty_Cycle"},
+	{X_WFM_DURATION, 'd', 'x', .sent = 1, .def = -1, .lo = 1e-4, .hi = 999999.999, .name = "Duration"},
+	{X_PM_NAME, 's', 'x'}, {X_PM_PHASE, 'd', 'x', .lo = 0, .hi = 360, .name = "Phase_Mark_Degrees"},
+	{X_PM_CHANNEL, 'i', 'x', .def = 1, .lo = 1, .hi = 6, .name = "Phase_Mark_Channel"},
 	{X_PM_ENABLED, 'b', 'x'}, {X_ARB0, 's', 'x'}, {X_ARB1, 's', 'x'}, {X_ARB2, 's', 'x'}, {X_ARB3, 's', 'x'},
-	{X_ARB4, 's', 'x'}, {X_SRC_FILTER_TYPE, 'i', 'x', .def = 1, .lo = 1, .hi = 2}, {X_INTERLOCK, 'b', 'x'},
-	{X_PD_PHASES, 'i', 'x', .def = 3, .lo = 2, .hi = 3}, {X_PRD_START, 'd', 'x', .lo = -MAXI, .hi = MAXI},
-	{X_PRD_STOP, 'd', 'x', .lo = -MAXI, .hi = MAXI}, {X_PRD_COUNT, 'i', 'x', .def = 1, .lo = 1, .hi = 65535},
-	{X_PRD_LOW, 'd', 'x', .lo = -MAXI, .hi = MAXI}, {X_PRD_MODE, 'i', 'x', .def = Linear, .lo = 1, .hi = 2},
-	{X_DO_DELAY, 'd', 'x', .lo = 0, .hi = 60}, {X_TTL4_LEVEL, 'b', 'x'}, {X_SW_GEN, 'i', 'x', .list = generators},
-	{X_MEAS_DELAY, 'd', 'x', .lo = 0, .hi = 11.966e-3},
+	{X_ARB4, 's', 'x'}, {X_SRC_FILTER_TYPE, 'i', 'x', .def = 1, .lo = 1, .hi = 2, .name = "Filter_Type"}, {X_INTERLOCK, 'b', 'x'},
+	{X_PD_PHASES, 'i', 'x', .def = 3, .lo = 2, .hi = 3, .name = "Measurement_Phases"},
+	{X_PRD_START, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Start_Current_Level"},
+	{X_PRD_STOP, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Stop_Current_Level"},
+	{X_PRD_COUNT, 'i', 'x', .def = 1, .lo = 1, .hi = 65535, .name = "Step_Count"},
+	{X_PRD_LOW, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Current_Level_Low"},
+	{X_PRD_MODE, 'i', 'x', .def = Linear, .lo = 1, .hi = 2, .name = "RampMode"},
+	{X_DO_DELAY, 'd', 'x', .lo = 0, .hi = 60, .name = "Time_Delay"}, {X_TTL4_LEVEL, 'b', 'x'},
+	{X_SW_GEN, 'i', 'x', .list = generators, .name = "Generator"},
+	{X_MEAS_DELAY, 'd', 'x', .lo = 0, .hi = 11.966e-3, .name = "Measurement_Delay"},
 };
 
 /* A list attribute holds its values as comma-separated text. */
@@ -429,46 +441,52 @@ API int KE622X_ConfigureSourceRamp(intptr_t h, int f, double range, int mode, do
 	unsigned short pulsing, double comp, int standby)
 {
 	SESSION(h);
+	keep(s);
 	int st = SETS(s, {X_SRC_FUNC, f}, {X_PULSING, pulsing}, {X_STANDBY, standby});
-	return st < 0 ? st : source_ramp(s, range, mode, start, stop, n, comp);
+	return done(s, st < 0 ? st : source_ramp(s, range, mode, start, stop, n, comp));
 }
 API int KE622X_ConfigureRampSweep(intptr_t h, double range, int mode, double start, double stop, int n, double comp, double width, int cycles)
 {
 	SESSION(h);
+	keep(s);
 	int st = SETS(s, {SourceCurrentDelay, width}, {SweepCount, cycles});
-	return st < 0 ? st : source_ramp(s, range, mode, start, stop, n, comp);
+	return done(s, st < 0 ? st : source_ramp(s, range, mode, start, stop, n, comp));
 }
 API int KE622X_ConfigureSourceCustom(intptr_t h, int f, double range, int n, double *levels, unsigned short pulsing, double comp, int standby)
 {
 	SESSION(h);
+	keep(s);
 	int st = SETS(s, SOURCE(f, range, comp, standby), {X_PULSING, pulsing});
 	if (st >= 0) st = list_put(s, ListCurrentValues, n, levels, -MAXI, MAXI);
 	if (st >= 0) puts_(d, ListComplianceValues, "");
-	return st;
+	return done(s, st);
 }
 API int KE622X_ConfigureSourceCustomEx(intptr_t h, int f, double range, int n, double *levels, int nc, double *comps,
 	unsigned short pulsing, int standby)
 {
 	SESSION(h);
+	keep(s);
 	int st = SETS(s, {X_MODE, 0}, {X_SRC_FUNC, f}, {SourceCurrentRange, range}, {X_STANDBY, standby}, {X_PULSING, pulsing});
 	if (st >= 0) st = list_put(s, ListCurrentValues, n, levels, -MAXI, MAXI);
 	if (st >= 0) st = list_put(s, ListComplianceValues, nc, comps, 0.1, 105);
-	return st;
+	return done(s, st);
 }
 API int KE622X_ConfigureCustomSweep(intptr_t h, double range, int n, double *levels, double *comps, double *widths, int cycles)
 {
 	SESSION(h);
+	keep(s);
 	int st = SETS(s, {X_MODE, 0}, {SourceCurrentRange, range}, {SweepCount, cycles});
 	if (st >= 0) st = list_put(s, ListCurrentValues, n, levels, -MAXI, MAXI);
 	if (st >= 0) st = list_put(s, ListComplianceValues, n, comps, 0.1, 105);
 	if (st >= 0) st = list_put(s, ListDelayValues, n, widths, 1e-3, 999999.999);
-	return st;
+	return done(s, st);
 }
 API int KE622X_ConfigureSourceStepWidths(intptr_t h, int gen, int n, double *widths)
 {
 	SESSION(h);
+	keep(s);
 	int st = SETS(s, {X_SW_GEN, gen});
-	return st < 0 ? st : list_put(s, ListDelayValues, n, widths, 1e-3, 999999.999);
+	return done(s, st < 0 ? st : list_put(s, ListDelayValues, n, widths, 1e-3, 999999.999));
 }
 API int KE622X_ConfigureSourcePulseGenerator(intptr_t h, int f, double range, int shape, double start0, double start1,
 	double delta0, double delta1, int mode, double comp, int standby)
@@ -488,9 +506,10 @@ API int KE622X_ConfigureSourceArbWaveform(intptr_t h, int n, double *levels, dou
 	double range, double comp, double duration, double phase, int channel)
 {
 	SESSION(h);
+	keep(s);
 	int st = list_put(s, X_ARB0, n, levels, -1, 1);
-	return st < 0 ? st : SETS(s, {X_MODE, 0}, {X_WFM, WfmArb0}, {X_WFM_AMP, amp}, {X_WFM_FREQ, freq}, {X_WFM_OFFSET, offset},
-		{SourceCurrentRange, range}, {SourceCurrentCompliance, comp}, {X_WFM_DURATION, duration}, {X_PM_PHASE, phase}, {X_PM_CHANNEL, channel});
+	return done(s, st < 0 ? st : SETS(s, {X_MODE, 0}, {X_WFM, WfmArb0}, {X_WFM_AMP, amp}, {X_WFM_FREQ, freq}, {X_WFM_OFFSET, offset},
+		{SourceCurrentRange, range}, {SourceCurrentCompliance, comp}, {X_WFM_DURATION, duration}, {X_PM_PHASE, phase}, {X_PM_CHANNEL, channel}));
 }
 API int KE622X_ConfigurePhaseMark(intptr_t h, const char *name, int channel, double phase, unsigned short on)
 {

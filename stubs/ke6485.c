@@ -83,7 +83,7 @@ enum {
 };
 /* Plain fields of the instrument that no attribute id names. */
 enum {
-	X_OUTPUT = 1, X_GEN, X_SRC_FUNC, X_SRC_RANGE, X_SRC_LEVEL, X_SRC_LIMIT, X_STANDBY, X_PULSING,
+	X_OUTPUT = 1, X_GEN, X_SRC_FUNC, X_SRC_RANGE, X_SRC_LEVEL, X_BIAS_LEVEL, X_SRC_LIMIT, X_STANDBY, X_PULSING,
 	X_RAMP_MODE, X_RAMP_START, X_RAMP_STOP, X_RAMP_POINTS, X_INTERLOCK, X_SRC_TRIG, X_LIMIT_FAIL,
 };
 /* The KE6485Constants values that the stand-in acts on. */
@@ -192,20 +192,23 @@ static const Attr attrs[] = {
 	{DcvAutoRangeLlimit, 'd', 'v', .def = 2, .lo = 0, .hi = 200}, {DciAutoRangeLlimit, 'd', 'v', .def = 2e-9, .lo = 0, .hi = 20e-3},
 	{ResAutoRangeLlimit, 'd', 'v', .def = 2e3, .lo = 0, .hi = 2e12}, {ChargeAutoRangeLlimit, 'd', 'v', .def = 2e-9, .lo = 0, .hi = 2e-6},
 	{ChargeAutoRangeLimitGroup, 'i', 'v', .lo = 0, .hi = 1}, {RelativeDataSource, 'i', 'v', .lo = 0, .hi = 1},
-	{X_OUTPUT, 'b', 'x'}, {X_GEN, 'i', 'x', .def = SourceDc, .list = generators},
-	{X_SRC_FUNC, 'i', 'x', .def = DcVolts, .lo = 1, .hi = 1},
-	{X_SRC_RANGE, 'd', 'x', .coerce = 1, .def = 10, .list = source_ranges}, {X_SRC_LEVEL, 'd', 'x', .lo = -505, .hi = 505},
-	{X_SRC_LIMIT, 'd', 'x', .def = 2.5e-5, .lo = 2.5e-5, .hi = 2.5e-2}, {X_STANDBY, 'i', 'x', .lo = 0, .hi = 4},
-	{X_PULSING, 'b', 'x'}, {X_RAMP_MODE, 'i', 'x', .lo = 0, .hi = 1}, {X_RAMP_START, 'd', 'x', .lo = -505, .hi = 505},
-	{X_RAMP_STOP, 'd', 'x', .lo = -505, .hi = 505}, {X_RAMP_POINTS, 'i', 'x', .def = 1, .lo = 1, .hi = 2500},
-	{X_INTERLOCK, 'b', 'x'}, {X_SRC_TRIG, 'i', 'x', .def = 1, .list = trig_sources}, {X_LIMIT_FAIL, 'i', 'x'},
+	{X_OUTPUT, 'b', 'x'}, {X_GEN, 'i', 'x', .def = SourceDc, .list = generators, .name = "Generator"},
+	{X_SRC_FUNC, 'i', 'x', .def = DcVolts, .lo = 1, .hi = 1, .name = "Function"},
+	{X_SRC_RANGE, 'd', 'x', .coerce = 1, .def = 10, .list = source_ranges, .name = "Range"},
+	{X_SRC_LEVEL, 'd', 'x', .lo = -505, .hi = 505, .name = "Level"}, {X_BIAS_LEVEL, 'd', 'x', .lo = -505, .hi = 505, .name = "Level"},
+	{X_SRC_LIMIT, 'd', 'x', .def = 2.5e-5, .lo = 2.5e-5, .hi = 2.5e-2, .name = "Compliance_Limit"},
+	{X_STANDBY, 'i', 'x', .lo = 0, .hi = 4, .name = "Standby_Mode"},
+	{X_PULSING, 'b', 'x'}, {X_RAMP_MODE, 'i', 'x', .lo = 0, .hi = 1, .name = "RampMode"},
+	{X_RAMP_START, 'd', 'x', .lo = -505, .hi = 505, .name = "Start"}, {X_RAMP_STOP, 'd', 'x', .lo = -505, .hi = 505, .name = "Stop"},
+	{X_RAMP_POINTS, 'i', 'x', .def = 1, .lo = 1, .hi = 2500, .name = "Step_Count"},
+	{X_INTERLOCK, 'b', 'x'}, {X_SRC_TRIG, 'i', 'x', .def = 1, .list = trig_sources, .name = "Trigger_Source"}, {X_LIMIT_FAIL, 'i', 'x'},
 };
 
-/* The source voltage of sample k with the output on. */
+/* The source voltage of sample k with the output on: the level of the generator that drives it. */
 static double source_at(Dev *d, int k)
 {
 	if (!G(d, X_OUTPUT)) return 0;
-	if (G(d, X_GEN) != SourceRamp) return G(d, X_SRC_LEVEL);
+	if (G(d, X_GEN) != SourceRamp) return G(d, G(d, X_GEN) == SourceBias ? X_BIAS_LEVEL : X_SRC_LEVEL);
 	int n = (int)G(d, X_RAMP_POINTS), j = k % n;
 	double a = G(d, X_RAMP_START), b = G(d, X_RAMP_STOP);
 	if (n < 2) return a;
@@ -311,7 +314,7 @@ static int special6485(Sess *s, const Attr *a, int set, Val *v)
 		v->s = text;
 		break;
 	}
-	case BufTimestampReset: d->t0 = now(); break;
+	case BufTimestampReset: d->t0 = now(); d->tnext = 0; break;
 	case DigitalOutputClear: put(d, DigitalOutputLevel, 15); break;
 	case ZerocorrectAcquire: case KeyPress: break;
 	default:
@@ -446,31 +449,35 @@ API int KE6485_Read(intptr_t h, int max, double *reading)
 	return fetch_points(h, s, max, 1, reading, &n);
 }
 
-static int source(Sess *s, int f, double range, double level, double limit, int standby)
+/* The range, limit and standby that the generators share, and the level of one of them. */
+static int source(Sess *s, int f, double range, int id, double level, double limit, int standby)
 {
 	int st = SETS(s, {X_SRC_FUNC, f}, {X_SRC_RANGE, range}, {X_SRC_LIMIT, limit}, {X_STANDBY, standby});
 	if (st >= 0 && s->opt[0] && fabs(level) > G(s->d, X_SRC_RANGE) * 1.01)
 		return fail(s, IVI_ERROR_INVALID_VALUE, "level %g is beyond the %g V range", level, G(s->d, X_SRC_RANGE));
-	return st < 0 ? st : SETS(s, {X_SRC_LEVEL, level});
+	return st < 0 ? st : SETS(s, {id, level});
 }
 API int KE6485_ConfigureSourceBias(intptr_t h, int f, double range, double level, double limit, int standby)
 {
 	SESSION(h);
-	return source(s, f, range, level, limit, standby);
+	keep(s);
+	return done(s, source(s, f, range, X_BIAS_LEVEL, level, limit, standby));
 }
 API int KE6485_ConfigureSourceDC(intptr_t h, int f, double range, double level, unsigned short pulsing, double limit, int standby)
 {
 	SESSION(h);
-	int st = source(s, f, range, level, limit, standby);
-	return st < 0 ? st : SETS(s, {X_PULSING, pulsing});
+	keep(s);
+	int st = source(s, f, range, X_SRC_LEVEL, level, limit, standby);
+	return done(s, st < 0 ? st : SETS(s, {X_PULSING, pulsing}));
 }
 API int KE6485_ConfigureSourceRamp(intptr_t h, int f, double range, int mode, double start, double stop, int n,
 	unsigned short pulsing, double limit, int standby)
 {
 	SESSION(h);
 	if (mode != Linear && start * stop <= 0) return fail(s, IVI_ERROR_INVALID_VALUE, "a log ramp needs start and stop of one sign, not %g and %g", start, stop);
-	int st = source(s, f, range, start, limit, standby);
-	return st < 0 ? st : SETS(s, {X_RAMP_MODE, mode}, {X_RAMP_START, start}, {X_RAMP_STOP, stop}, {X_RAMP_POINTS, n}, {X_PULSING, pulsing});
+	keep(s);
+	int st = source(s, f, range, X_RAMP_START, start, limit, standby);
+	return done(s, st < 0 ? st : SETS(s, {X_RAMP_MODE, mode}, {X_RAMP_STOP, stop}, {X_RAMP_POINTS, n}, {X_PULSING, pulsing}));
 }
 API int KE6485_ConfigureSourceInterlock(intptr_t h, unsigned short on) { SESSION(h); return SETS(s, {X_INTERLOCK, on}); }
 API int KE6485_EnableSource(intptr_t h, int gen, int action) { SESSION(h); return enable_source(s, gen, action); }

@@ -320,9 +320,10 @@ namespace Dalsatec.Tests
 				Assert.Equal(K.TimestampDelta, ts);
 				Assert.Equal(4, count);
 				double[] data = new double[6];
-				k.FetchBufferData(K.ElementReading | K.ElementTime, 1, 2, 6, data, out n);
-				Assert.Equal(4, n);
-				Assert.Equal(new double[] { 2, 0.5, 3, 0.5 }, new[] { data[0], Math.Round(data[1], 6), data[2], Math.Round(data[3], 6) });
+				k.FetchBufferData(K.ElementReading | K.ElementTime, 1, 3, 6, data, out n);
+				Assert.Equal(6, n);
+				// The next acquisition goes on where the last one's sample intervals ended.
+				Assert.Equal(new double[] { 2, 0.5, 3, 0.5, 1, 0.5 }, Array.ConvertAll(data, x => Math.Round(x, 6)));
 				k.ClearBuffer();
 				k.GetBufferInfo(out ts, out count);
 				Assert.Equal(0, count);
@@ -472,6 +473,30 @@ namespace Dalsatec.Tests
 				e = Assert.Throws<ExternalException>(() => k.GetDouble(KE622XProperties.FilterCount, ""));
 				Assert.Equal(unchecked((int)0xBFFA0015), e.ErrorCode);
 				Assert.Throws<ExternalException>(() => k.SetInt32(KE622XProperties.InstrumentModel, "", 1));
+			}
+		}
+
+		[Fact]
+		public void ARefusedCallChangesNothingAndRecordsNothing()
+		{
+			using (KE622X k = Open(15, "RecordCoercions=true"))
+			{
+				Assert.Throws<ExternalException>(() => k.ConfigureSourceCustom(K.DcCurrent, 20e-3, 2, new[] { 1e-3, 0.2 }, false, 33, K.StandbyOff));
+				Assert.Equal(10, k.GetDouble(KE622XProperties.SourceCurrentCompliance, ""));
+				Assert.Equal(2e-3, k.GetDouble(KE622XProperties.SourceCurrentRange, ""));
+				Assert.Throws<ExternalException>(() => k.ConfigureRampSweep(2e-3, K.Linear, 1e-3, 0.2, 3, 10, 0.5, 4));
+				Assert.Equal(1, k.GetInt32(KE622XProperties.SweepCount, ""));
+				Assert.Throws<ExternalException>(() => k.ConfigureCustomSweep(2e-3, 1, new[] { 1e-3 }, new double[] { 10 }, new double[] { 0 }, 1));
+				Assert.Equal("", k.GetString(KE622XProperties.ListCurrentValues, ""));
+				Assert.Throws<ExternalException>(() => k.ConfigureSourceArbWaveform(1, new[] { 0.5 }, 1e-3, 0, 0, 2e-3, 10, K.Infinite, 0, 1));
+				Assert.Throws<ExternalException>(() => k.SaveArbWaveform(K.WfmArb0, K.WfmArb1));
+				Assert.Throws<ExternalException>(() => k.ConfigureSourceDC(K.DcCurrent, 5e-3, 0.2, false, 10, K.StandbyOff));
+				StringBuilder sb = new StringBuilder(256);
+				k.GetNextCoercionRecord(256, sb);
+				Assert.Equal("", sb.ToString());
+				// A value that no attribute id names is named by its parameter.
+				ExternalException e = Assert.Throws<ExternalException>(() => k.ConfigurePhaseMark("", 7, 90, true));
+				Assert.Equal("Invalid value for parameter or property: 7 for Phase_Mark_Channel, accepted 1 to 6", e.Message);
 			}
 		}
 

@@ -222,9 +222,10 @@ namespace Dalsatec.Tests
 			using (KE6485 k = Open(5, 10))
 			{
 				double reading;
+				// Each generator keeps its own level; the one that EnableSource selects drives the output.
 				k.ConfigureSourceBias(K.DcVolts, 500, 400, 2.5e-3, K.StandbyOff);
 				k.Read(10, out reading);
-				Assert.Equal(400 / Load, reading, 1e-20);
+				Assert.Equal(10 / Load, reading, 1e-20);
 				k.ConfigureSourceInterlock(true);
 				k.ControlSource(K.OutputDisabled);
 				k.Read(10, out reading);
@@ -232,6 +233,11 @@ namespace Dalsatec.Tests
 				k.EnableSource(K.SourceBias, K.ImmediateOn);
 				k.Read(10, out reading);
 				Assert.Equal(400 / Load, reading, 1e-20);
+				k.ConfigureSourceDC(K.DcVolts, 10, 8, false, 2.5e-5, K.StandbyOff);
+				k.ConfigureSourceRamp(K.DcVolts, 10, K.Linear, 2, 6, 3, false, 2.5e-5, K.StandbyOff);
+				k.EnableSource(K.SourceDc, K.ImmediateOn);
+				k.Read(10, out reading);
+				Assert.Equal(8 / Load, reading, 1e-20);
 				k.Disable();
 				k.Read(10, out reading);
 				Assert.Equal(0.0, reading);
@@ -245,19 +251,21 @@ namespace Dalsatec.Tests
 		{
 			using (KE6485 k = Open(6, 10))
 			{
-				k.ConfigureBuffer(K.ElementReading | K.ElementSource, K.FormatReal, 3, K.TimestampAbs);
+				k.ConfigureBuffer(K.ElementReading | K.ElementTime | K.ElementSource, K.FormatReal, 3, K.TimestampDelta);
 				k.EnableBuffer(true);
-				k.ConfigureMultiPoint(1, 2, K.Immediate, 0.01);
+				k.ConfigureMultiPoint(1, 2, K.Immediate, 0.25);
 				Read(k, 2);
 				Read(k, 2);
 				int ts, count, n;
 				k.GetBufferInfo(out ts, out count);
 				Assert.Equal(3, count);
 				double[] data = new double[10];
-				k.FetchBufferData(K.ElementReading | K.ElementSource, 100, 10, data, out n);
-				Assert.Equal(6, n);
-				Assert.Equal(10 / Load, data[4], 1e-20);
-				Assert.Equal(10, data[5]);
+				k.FetchBufferData(K.ElementReading | K.ElementTime | K.ElementSource, 100, 10, data, out n);
+				Assert.Equal(9, n);
+				Assert.Equal(10 / Load, data[6], 1e-20);
+				// The second acquisition goes on where the first one's sample intervals ended.
+				Assert.Equal(new[] { 0.25, 0.25 }, new[] { Math.Round(data[4], 6), Math.Round(data[7], 6) });
+				Assert.Equal(10, data[8]);
 				k.ClearBuffer();
 				k.GetBufferInfo(out ts, out count);
 				Assert.Equal(0, count);
@@ -373,6 +381,28 @@ namespace Dalsatec.Tests
 				k.SetBoolean(KE6485Properties.RangeCheck, "", false);
 				k.SetInt32(KE6485Properties.MedianFilterRank, "", 9);
 				Assert.Equal(9, k.GetInt32(KE6485Properties.MedianFilterRank, ""));
+			}
+		}
+
+		[Fact]
+		public void ARefusedCallChangesNothingAndRecordsNothing()
+		{
+			using (KE6485 k = Open(12, 10, "RecordCoercions=1"))
+			{
+				ExternalException e = Assert.Throws<ExternalException>(() => k.ConfigureSourceBias(K.DcVolts, 30, 40, 1, K.StandbyOff));
+				// A value that no attribute id names is named by its parameter.
+				Assert.Equal("Invalid value for parameter or property: 1 for Compliance_Limit, accepted 2.5e-05 to 0.025", e.Message);
+				StringBuilder sb = new StringBuilder(256);
+				k.GetNextCoercionRecord(256, sb);
+				Assert.Equal("", sb.ToString());
+				k.ConfigureSourceRamp(K.DcVolts, 50, K.Linear, 2, 6, 3, false, 2.5e-5, K.StandbyOff);
+				Assert.Throws<ExternalException>(() => k.ConfigureSourceRamp(K.DcVolts, 50, K.Linear, 20, 30, 0, false, 2.5e-5, K.StandbyOff));
+				double reading;
+				k.Read(10, out reading);
+				Assert.Equal(10 / Load, reading, 1e-20);
+				k.EnableSource(K.SourceRamp, K.ImmediateOn);
+				k.Read(10, out reading);
+				Assert.Equal(2 / Load, reading, 1e-20);
 			}
 		}
 
