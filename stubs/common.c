@@ -715,6 +715,9 @@ static int setn(Sess *s, int n, IdVal *p)
 	for (int i = 0; i < n; i++) put(s->d, p[i].id, p[i].x);
 	return 0;
 }
+/* The trigger link lines Tlink1 to Tlink6. */
+static const double tlinks[] = {1001, 1002, 1003, 1004, 1005, 1006, END};
+
 #define SETS(s, ...) setn(s, sizeof((IdVal[]){__VA_ARGS__}) / sizeof(IdVal), (IdVal[]){__VA_ARGS__})
 
 /* A call of several steps sets all or nothing too: keep() saves the settings and the coercion
@@ -918,7 +921,9 @@ API int P(ConfigureSRQEvents)(intptr_t h, unsigned cond) { SESSION(h); d->srq = 
 API int P(Spoll)(intptr_t h, unsigned short *srq)
 {
 	SESSION(h);
-	if (srq) *srq = d->srqon && (M.events(d) & d->srq);
+	/* The standard event register's query, device, execution and command error bits (4 to 32)
+	   stand for the SrqOn masks of twice their value. */
+	if (srq) *srq = d->srqon && ((M.events(d) | (d->reg[0][1] & 60) << 1) & d->srq);
 	return 0;
 }
 API int P(GetBufferInfo)(intptr_t h, int *ts, int *count)

@@ -86,7 +86,8 @@ enum {
 };
 /* The KE622XConstants values that the stand-in acts on. */
 enum {
-	Immediate = 1, SoftwareTrig = 3, DcVolts = 1, DcCurrent = 3, AcCurrent = 4, _2WireRes = 5,
+	Immediate = 1, SoftwareTrig = 3, Interval = 10, AutoRangeOff = -2, AutoRangeOnce = -3,
+	DcVolts = 1, DcCurrent = 3, AcCurrent = 4, _2WireRes = 5,
 	Power = 501, PowerPeak = 502, Conductance = 503, Linear = 1, Log = 2,
 	SourceBias = 1, SourceDc = 2, SourceRamp = 4, SourceCustom = 8, SourcePulsegen = 16,
 	SourceStdWfm = 32, SourceArbWfm = 64, ImmediateOn = 1, ImmediateOff = 2, ImmediateStandby = 4,
@@ -94,7 +95,7 @@ enum {
 	Delta = 1, DiffConductance = 2, PulsedDelta = 3, PulsedRampDelta = 4,
 	FilterRepeating = 0, FilterMoving = 1, MathReciprocal = 1, MathMxb = 2, TimestampDelta = 1,
 	ElementReading = 1, ElementTime = 2, ElementRnum = 8, ElementInCompliance = 16, ElementSource = 128,
-	TestFailed = 0, TestPassed = 1,
+	TestFailed = 0, TestPassed = 1, SweepAborted = 4,
 };
 #define LOAD 1000.0 /* ohms across the output terminals */
 #define MAXI 0.105  /* amperes, the largest source level */
@@ -102,6 +103,7 @@ enum {
 #include "common.c"
 
 static const double trig_sources[] = {1, 2, 3, 1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, 1009, 1010, 1012, 1013, END};
+static const double sample_triggers[] = {1, 2, 3, Interval, 1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, 1009, 1010, 1012, 1013, END};
 static const double volt_ranges[] = {0.01, 0.1, 1, 10, 100, END};
 static const double current_ranges[] = {2e-9, 20e-9, 200e-9, 2e-6, 20e-6, 200e-6, 2e-3, 20e-3, 100e-3, END};
 static const double functions[] = {DcVolts, _2WireRes, Power, PowerPeak, Conductance, END};
@@ -125,8 +127,8 @@ static const Attr attrs[] = {
 	{TriggerDelay, 'd', 'v', .sent = 1, .lo = 0, .hi = 999999.999}, {TriggerSource, 'i', 'v', .def = Immediate, .list = trig_sources},
 	{SourceDelay, 'd', 'v', .def = 0.001, .lo = 0, .hi = 999999.999},
 	{TriggerCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 65536},
-	{SampleTrigger, 'i', 'v', .def = Immediate, .list = trig_sources}, {SampleCount, 'i', 'v', .def = 1, .lo = 1, .hi = 65536},
-	{MeasCompleteDest, 'i', 'v', .sent = 1, .lo = 0, .hi = 6}, {SampleInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5},
+	{SampleTrigger, 'i', 'v', .def = Immediate, .list = sample_triggers}, {SampleCount, 'i', 'v', .def = 1, .lo = 1, .hi = 65536},
+	{MeasCompleteDest, 'i', 'v', .sent = 1, .list = tlinks}, {SampleInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5},
 	{ArmTimer, 'd', 'v', .def = 0.1, .lo = 1e-3, .hi = 99999.999}, {ArmSource, 'i', 'v', .def = Immediate, .list = trig_sources},
 	{ArmIlin, 'i', 'v', .def = 1, .lo = 1, .hi = 6}, {ArmOutput, 'i', 'v', .lo = 0, .hi = 8191},
 	{ArmTlinkBypass, 'i', 'v', .def = 2, .lo = 1, .hi = 2}, {ArmCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 2500},
@@ -192,8 +194,7 @@ static const Attr attrs[] = {
 	{X_PG_SHAPE, 'i', 'x', .def = 1, .lo = 1, .hi = 2, .name = "Shape"},
 	{X_PG_START0, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Start_Level_Phase_0"},
 	{X_PG_START1, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Start_Level_Phase_1"},
-	{X_PG_DELTA0, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Delta_Phase_0"},
-	{X_PG_DELTA1, 'd', 'x', .lo = -MAXI, .hi = MAXI, .name = "Delta_Phase_1"},
+	{X_PG_DELTA0, 'd', 'x'}, {X_PG_DELTA1, 'd', 'x'},
 	{X_PG_MODE, 'i', 'x', .def = 1, .lo = 1, .hi = 2, .name = "Phase_Delta_Mode"},
 	{X_WFM, 'i', 'x', .def = WfmSine, .list = waveforms, .name = "Waveform"},
 	{X_WFM_AMP, 'd', 'x', .def = 1e-3, .lo = 2e-12, .hi = MAXI, .name = "Amplitude"},
@@ -303,6 +304,15 @@ static double raw(Dev *d, int k, double *cur, int *flags)
 	return v;
 }
 
+/* The smallest range that holds the voltage across the load now. */
+static double present_range(Dev *d)
+{
+	int f = 0, k = 0;
+	double comp, i = source_at(d, 0, 0, &comp), v = G(d, X_OUTPUT) ? fabs(volts(i, comp, &f)) : 0;
+	while (volt_ranges[k + 1] != END && v > volt_ranges[k]) k++;
+	return volt_ranges[k];
+}
+
 /* Range check and math on one reading. */
 static double post(Dev *d, double x, int *flags)
 {
@@ -373,7 +383,7 @@ static int special622x(Sess *s, const Attr *a, int set, Val *v)
 	if (ivi_special(s, a, set, v, &st)) return st;
 	switch (id) {
 	case FreshReading: case FreshMathResult: v->d = reading(d, 0, &cur, &f); break;
-	case SourceComplianceState: volts(G(d, X_OUTPUT) ? source_at(d, 0, 0, &cur) : 0, G(d, SourceCurrentCompliance), &f); v->d = f; break;
+	case SourceComplianceState: x[0] = source_at(d, 0, 0, &cur); volts(G(d, X_OUTPUT) ? x[0] : 0, cur, &f); v->d = f; break;
 	case SourceInterlockTripped: v->d = 0; break; /* the simulated fixture keeps the interlock closed */
 	case DcondCount: v->d = step_count(G(d, DcondStartCurrentVal), G(d, DcondStopCurrentVal), G(d, DcondStepCurrentVal)); break;
 	case ListCurrentValuesTotal: case ListComplianceValuesTotal: case ListDelayValuesTotal:
@@ -387,7 +397,7 @@ static int special622x(Sess *s, const Attr *a, int set, Val *v)
 		free(joined);
 		break;
 	}
-	case SweepAbort: d->state = 0; break;
+	case SweepAbort: d->state = 0; d->reg[2][1] |= SweepAborted; break;
 	case DigitalOutputClear: put(d, DigitalOutputLevelDefault, 15); break;
 	case GotoLocal: put(d, Remote, 0); break;
 	case SerialSendScpi: scpi(d, v->s); break;
@@ -403,7 +413,8 @@ static unsigned events622x(Dev *d)
 	for (int i = 0; i < d->nrd; i++) f |= (int)d->rd[i][3];
 	return (d->neq ? 1 : 0) | (d->out[0] ? 2 : 0) | (d->state == 2 ? 4 | 65536 : 0) | (d->state == 1 ? 8192 : 32768)
 		| (d->state == 2 && d->nrd ? 1048576 : 0) | (d->nbuf ? 4194304 : 0)
-		| (d->nbuf >= (int)G(d, BufSize) ? 8388608 : 0) | (f & F_COMPLIANCE ? 67108864 : 0);
+		| (d->nbuf >= (int)G(d, BufSize) ? 8388608 : 0) | (f & F_COMPLIANCE ? 67108864 : 0) | (f & F_OVERFLOW ? 2097152 : 0)
+		| (d->reg[2][1] & SweepAborted ? 131072 : 0);
 }
 
 /* READ? and FETC? of the current source and of the nanovoltmeter: a fresh reading. */
@@ -492,6 +503,10 @@ API int KE622X_ConfigureSourcePulseGenerator(intptr_t h, int f, double range, in
 	double delta0, double delta1, int mode, double comp, int standby)
 {
 	SESSION(h);
+	/* Linear steps are currents, log steps positive factors; the start levels are the currents checked. */
+	if (s->opt[0] && (mode == Log ? fmin(delta0, delta1) <= 0 : fmax(fabs(delta0), fabs(delta1)) > MAXI))
+		return fail(s, IVI_ERROR_INVALID_VALUE, "Delta_Phase_0 %g and Delta_Phase_1 %g, accepted %s", delta0, delta1,
+			mode == Log ? "factors above 0" : "-0.105 to 0.105");
 	return SETS(s, SOURCE(f, range, comp, standby), {X_PG_SHAPE, shape}, {X_PG_START0, start0}, {X_PG_START1, start1},
 		{X_PG_DELTA0, delta0}, {X_PG_DELTA1, delta1}, {X_PG_MODE, mode});
 }
@@ -557,14 +572,20 @@ API int KE622X_ConfigurePulsedRampDelta(intptr_t h, double start, double stop, i
 {
 	SESSION(h);
 	if (mode == Log && start * stop <= 0) return fail(s, IVI_ERROR_INVALID_VALUE, "a log ramp needs start and stop of one sign, not %g and %g", start, stop);
-	return SETS(s, {X_MODE, PulsedRampDelta}, {X_PRD_START, start}, {X_PRD_STOP, stop}, {X_PRD_COUNT, n}, {X_PRD_LOW, lo},
-		{X_PRD_MODE, mode}, {SourceCurrentCompliance, comp}, {PdeltaWidth, width}, {PdeltaInterval, fmax(5, interval * G(d, PowerlineFreq))},
+	double plc = interval * G(d, PowerlineFreq), cycles = fmax(5, round(plc)); /* kept in whole line cycles */
+	int st = SETS(s, {X_MODE, PulsedRampDelta}, {X_PRD_START, start}, {X_PRD_STOP, stop}, {X_PRD_COUNT, n}, {X_PRD_LOW, lo},
+		{X_PRD_MODE, mode}, {SourceCurrentCompliance, comp}, {PdeltaWidth, width}, {PdeltaInterval, cycles},
 		{PdeltaSourceRange, srange}, {X_MEAS_DELAY, mdelay}, {X_PD_PHASES, phases}, {Range, range});
+	if (st >= 0 && fabs(cycles - plc) > 1e-9) coerced(s, attr(PdeltaInterval), plc, cycles);
+	return st;
 }
 
 API int KE622X_ConfigureMeasurement(intptr_t h, int f, double range, double res)
 {
 	SESSION(h);
+	/* AutoRangeOnce takes the range that holds the present reading, AutoRangeOff keeps the present one; both hold it. */
+	if (range == AutoRangeOnce || range == AutoRangeOff)
+		range = range == AutoRangeOff && G(d, Range) > 0 ? G(d, Range) : present_range(d);
 	return SETS(s, {Function, f}, {Range, range}, {ResolutionAbsolute, res});
 }
 API int KE622X_ConfigureSourceInterlock(intptr_t h, unsigned short on) { SESSION(h); return SETS(s, {X_INTERLOCK, on}); }

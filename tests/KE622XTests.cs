@@ -102,9 +102,18 @@ namespace Dalsatec.Tests
 				Assert.Equal(new double[] { 1, -2, 1 }, Read(k, 3));
 				k.ConfigureSourceCustomEx(K.DcCurrent, 2e-3, 2, new double[] { 1e-3, 2e-3 }, 2, new double[] { 10, 1.5 }, false, K.StandbyOff);
 				Assert.Equal(new double[] { 1, 1.5, 1 }, Read(k, 3));
+				// The point's own compliance decides the compliance state.
+				k.ConfigureSourceCustomEx(K.DcCurrent, 20e-3, 1, new[] { 4e-3 }, 1, new double[] { 3 }, false, K.StandbyOff);
+				Assert.Equal(3.0, Read(k, 1)[0]);
+				Assert.True(k.GetBoolean(KE622XProperties.SourceComplianceState, ""));
 				k.ConfigureSourcePulseGenerator(K.DcCurrent, 2e-3, K.PulseGeneratorShapeStep, 1e-3, 0, 1e-3, 0, K.PulseGeneratorIncrementLinear, 10, K.StandbyOff);
 				k.EnableSource(K.SourcePulsegen, K.ImmediateOn);
 				Assert.Equal(new double[] { 1, 0, 2 }, Read(k, 3));
+				// Log steps multiply each phase's level by its factor.
+				k.ConfigureSourcePulseGenerator(K.DcCurrent, 20e-3, K.PulseGeneratorShapeStep, 1e-3, 2e-3, 3, 0.5, K.PulseGeneratorIncrementLog, 10, K.StandbyOff);
+				Assert.Equal(new double[] { 1, 2, 3 }, Read(k, 3));
+				ExternalException e = Assert.Throws<ExternalException>(() => k.ConfigureSourcePulseGenerator(K.DcCurrent, 20e-3, K.PulseGeneratorShapeStep, 1e-3, 2e-3, 0, 0.5, K.PulseGeneratorIncrementLog, 10, K.StandbyOff));
+				Assert.Equal("Invalid value for parameter or property: Delta_Phase_0 0 and Delta_Phase_1 0.5, accepted factors above 0", e.Message);
 				k.ConfigureSourceFilter(K.FilterTypeLowpass, true);
 				k.ConfigureSourceInterlock(true);
 				k.ConfigureSourceTrigger(K.Tlink2, 0.5);
@@ -177,8 +186,14 @@ namespace Dalsatec.Tests
 					Assert.Equal(1 / Load, g, 12);
 				k.ConfigurePulsedDelta(2e-3, 0, 10, 110e-6, 4, 5, K.SweepRangeBest, 16e-6, 3, K.AutoRangeOn);
 				Assert.Equal(new double[] { 2, 2, 2, 2 }, Read(k, 4));
-				k.ConfigurePulsedRampDelta(1e-3, 3e-3, 3, 0, K.Linear, 10, 110e-6, 0.1, K.SweepRangeBest, 16e-6, 2, K.AutoRangeOn);
+				// The pulse interval is kept in whole line cycles: 0.11 s at 60 Hz is 6.6, so 7.
+				k.SetBoolean(KE622XProperties.RecordCoercions, "", true);
+				k.ConfigurePulsedRampDelta(1e-3, 3e-3, 3, 0, K.Linear, 10, 110e-6, 0.11, K.SweepRangeBest, 16e-6, 2, K.AutoRangeOn);
 				Assert.Equal(new double[] { 1, 2, 3 }, Read(k, 3));
+				Assert.Equal(7, k.GetInt32(KE622XProperties.PdeltaInterval, ""));
+				StringBuilder sb = new StringBuilder(256);
+				k.GetNextCoercionRecord(256, sb);
+				Assert.Equal("Attribute 1152921 was coerced from 6.6 to 7", sb.ToString());
 			}
 		}
 	
@@ -200,6 +215,15 @@ namespace Dalsatec.Tests
 				Assert.Equal(1e-3 * 1e-3 * Load, Read(k, 1)[0], 12);
 				k.ConfigureMeasurement(K.DcVolts, 0.1, 1e-6);
 				Assert.Equal(9.9e37, Read(k, 1)[0]);
+				// AutoRangeOnce takes the range of the present 1 V and holds it, AutoRangeOff holds the present range.
+				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOnce, 1e-6);
+				k.ConfigureSourceDC(K.DcCurrent, 2e-3, 1.5e-3, false, 10, K.StandbyOff);
+				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOff, 1e-6);
+				Assert.Equal(1, k.GetDouble(KE622XProperties.Range, ""));
+				Assert.Equal(9.9e37, Read(k, 1)[0]);
+				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOn, 1e-6);
+				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOff, 1e-6);
+				Assert.Equal(10, k.GetDouble(KE622XProperties.Range, ""));
 				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOn, 1e-6);
 				k.ConfigureRampSweep(2e-3, K.Linear, 1e-3, 2e-3, 3, 10, 0.01, 1);
 				k.EnableSource(K.SourceRamp, K.ImmediateOn);
@@ -214,6 +238,8 @@ namespace Dalsatec.Tests
 				k.ConfigureTriggerLayer(3, K.Tlink, 0.01, K.BypassOnce, 3, 4, K.EventNone);
 				Assert.Equal(3, k.GetInt32(KE622XProperties.TrigCount, ""));
 				k.ConfigureMeasCompleteDest(K.None);
+				k.ConfigureMeasCompleteDest(K.Tlink6);
+				Assert.Equal(K.Tlink6, k.GetInt32(KE622XProperties.MeasCompleteDest, ""));
 				k.ConfigurePowerLineFrequency(50);
 				k.ConfigureApertureTimeInfo(2, K.PowerLineCycles);
 				double aperture;
@@ -309,7 +335,7 @@ namespace Dalsatec.Tests
 			{
 				k.ConfigureSourceRamp(K.DcCurrent, 2e-3, K.Linear, 1e-3, 3e-3, 3, false, 10, K.StandbyOff);
 				k.EnableSource(K.SourceRamp, K.ImmediateOn);
-				k.ConfigureMultiPoint(1, 3, K.Immediate, 0.5);
+				k.ConfigureMultiPoint(1, 3, K.Interval, 0.5);
 				k.ConfigureBuffer(K.ElementReading | K.ElementTime, K.FormatDouble, 4, K.TimestampDelta);
 				Read(k, 3);
 				k.EnableBuffer(true);
@@ -377,6 +403,25 @@ namespace Dalsatec.Tests
 				k.Spoll(out srq);
 				Assert.True(srq);
 				Assert.Equal(K.MessageAvailable, k.GetInt32(KE622XProperties.StatusByteRegister, "") & K.MessageAvailable);
+				k.ConfigureSRQEvents(K.SrqOnCommandError);
+				k.Spoll(out srq);
+				Assert.False(srq);
+				k.WriteInstrData("BOGUS?");
+				k.Spoll(out srq);
+				Assert.True(srq);
+				k.ConfigureSRQEvents(K.SrqOnReadingOverflow);
+				k.ConfigureSourceDC(K.DcCurrent, 2e-3, 1e-3, false, 10, K.StandbyOff);
+				k.EnableSource(K.SourceDc, K.ImmediateOn);
+				k.ConfigureMeasurement(K.DcVolts, 0.1, 1e-6);
+				Read(k, 1);
+				k.Spoll(out srq);
+				Assert.True(srq);
+				k.ConfigureSRQEvents(K.SrqOnSweepAborted);
+				k.Spoll(out srq);
+				Assert.False(srq);
+				k.SetBoolean(KE622XProperties.SweepAbort, "", true);
+				k.Spoll(out srq);
+				Assert.True(srq);
 			}
 		}
 
