@@ -4,8 +4,9 @@
  * of the plain simulated instrument behind them. No real instrument or bus is reached.
  * Written from what the wrappers call, not from the maker's code or headers.
  *
- * Each driver file defines PREFIX (its entry point prefix), IVI for the two IVI drivers, the
- * attribute ids it uses, then includes this file once and defines its Model M at the end.
+ * Each driver file defines PREFIX (its entry point prefix), IVI for the two IVI drivers (and
+ * APERTURE_PER_FUNCTION for one that writes its own aperture calls), the attribute ids it uses,
+ * then includes this file once and defines its Model M at the end.
  * Sessions, VISA resource names, the devices (one per resource name, living as long as the
  * process), error texts, the attribute store, the SCPI command store and, for the IVI
  * drivers, the entry points that both share, are here.
@@ -907,6 +908,7 @@ API int P(ConfigureBuffer)(intptr_t h, int elements, int format, int size, int t
 API int P(ClearBuffer)(intptr_t h) { SESSION(h); d->nbuf = 0; return 0; }
 API int P(EnableBuffer)(intptr_t h, unsigned short on) { SESSION(h); return SETS(s, {BufDataControl, on != 0}); }
 API int P(ConfigurePowerLineFrequency)(intptr_t h, double f) { SESSION(h); return SETS(s, {PowerlineFreq, f}); }
+#ifndef APERTURE_PER_FUNCTION
 API int P(ConfigureApertureTimeInfo)(intptr_t h, double t, int unit) { SESSION(h); return SETS(s, {ApertureTime, t}, {ApertureTimeUnits, unit}); }
 API int P(GetApertureTimeInfo)(intptr_t h, double *t, int *unit)
 {
@@ -915,6 +917,7 @@ API int P(GetApertureTimeInfo)(intptr_t h, double *t, int *unit)
 	if (unit) *unit = (int)G(d, ApertureTimeUnits);
 	return 0;
 }
+#endif
 API int P(ConfigureMath)(intptr_t h, int f, unsigned short on) { SESSION(h); return SETS(s, {MathFunction, f}, {MathEnabled, on}); }
 API int P(ConfigureMathMXB)(intptr_t h, double m, double b) { SESSION(h); return SETS(s, {MxbMFactor, m}, {MxbBOffset, b}); }
 API int P(ConfigureSRQEvents)(intptr_t h, unsigned cond) { SESSION(h); d->srq = cond; return 0; }

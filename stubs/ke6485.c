@@ -7,6 +7,7 @@
  */
 #define PREFIX KE6485
 #define IVI 1
+#define APERTURE_PER_FUNCTION 1
 
 /* The attribute ids of KE6485Properties. */
 enum {
@@ -88,7 +89,8 @@ enum {
 };
 /* The KE6485Constants values that the stand-in acts on. */
 enum {
-	SoftwareTrig = 3, DcVolts = 1, DcCurrent = 3, _2WireRes = 5, Charge = 1004,
+	SoftwareTrig = 3, Interval = 10, Pstest = 1009, AutoRangeOn = -1, PowerLineCycles = 1,
+	DcVolts = 1, DcCurrent = 3, _2WireRes = 5, Charge = 1004,
 	SourceBias = 1, SourceDc = 2, SourceRamp = 4, ImmediateOn = 1, ImmediateOff = 2, ImmediateStandby = 4,
 	Linear = 0, FilterMoving = 1, FilterRepeating = 2, FilterRepeatingCumulative = 3,
 	MathReciprocal = 1, MathMxb = 2, MathPercent = 3, MathLog10 = 4,
@@ -100,6 +102,8 @@ enum {
 #include "common.c"
 
 static const double trig_sources[] = {1, 2, 3, 1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, 1011, END};
+static const double sample_triggers[] = {1, 2, 3, Interval, 1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, 1011, END};
+static const double arm_sources[] = {1, 2, 3, 1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, Pstest, 1011, END};
 static const double functions[] = {DcVolts, DcCurrent, _2WireRes, Charge, END};
 static const double current_ranges[] = {2e-9, 20e-9, 200e-9, 2e-6, 20e-6, 200e-6, 2e-3, 20e-3, END};
 static const double volt_ranges[] = {2, 20, 200, END};
@@ -122,10 +126,10 @@ static const Attr attrs[] = {
 	{ResolutionAbsolute, 'd', 'v', .def = 1e-12, .lo = 0, .hi = 1},
 	{TriggerInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5}, {TriggerDelay, 'd', 'v', .sent = 1, .lo = 0, .hi = 999.9998},
 	{TriggerSource, 'i', 'v', .def = 1, .list = trig_sources}, {TriggerSlope, 'i', 'v', .list = slopes},
-	{TriggerCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 2500}, {SampleTrigger, 'i', 'v', .def = 1, .list = trig_sources},
-	{SampleCount, 'i', 'v', .def = 1, .lo = 1, .hi = 2500}, {MeasCompleteDest, 'i', 'v', .sent = 1, .lo = 0, .hi = 6},
+	{TriggerCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 2500}, {SampleTrigger, 'i', 'v', .def = 1, .list = sample_triggers},
+	{SampleCount, 'i', 'v', .def = 1, .lo = 1, .hi = 2500}, {MeasCompleteDest, 'i', 'v', .sent = 1, .list = tlinks},
 	{SampleInterval, 'd', 'v', .def = 0.01, .lo = 0, .hi = 1e5},
-	{ArmSource, 'i', 'v', .def = 1, .list = trig_sources}, {ArmCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 2500},
+	{ArmSource, 'i', 'v', .def = 1, .list = arm_sources}, {ArmCount, 'i', 'v', .sent = 1, .def = 1, .lo = 1, .hi = 2500},
 	{ArmTimer, 'd', 'v', .def = 0.1, .lo = 1e-3, .hi = 99999.999}, {ArmTlinkBypass, 'i', 'v', .def = 2, .lo = 1, .hi = 2},
 	{ArmIlin, 'i', 'v', .def = 1, .lo = 1, .hi = 6}, {ArmOlin, 'i', 'v', .def = 2, .lo = 1, .hi = 6},
 	{ArmOutput, 'i', 'v', .lo = 0, .hi = 8191},
@@ -166,7 +170,7 @@ static const Attr attrs[] = {
 	{FrontPanelLockout, 'b', 'v'},
 	{InstrumentOptions, 's', 'k', .sdef = ""},
 	{PowerlineFreq, 'd', 'v', .def = 60, .list = line_freqs}, {PowerlineFreqAutoEnabled, 'b', 'v'},
-	{ApertureTime, 'd', 'v', .def = 6, .lo = 1e-4, .hi = 60}, {ApertureTimeUnits, 'i', 'v', .def = 1, .lo = 0, .hi = 1},
+	{ApertureTime, 'd', 's', .lo = 1e-4, .hi = 60}, {ApertureTimeUnits, 'i', 'v', .def = 1, .lo = 0, .hi = 1},
 	{ErrorQueueAll, 's', 'c'}, {ErrorCodeNext, 'i', 'c'},
 	{ErrorCodeAll, 's', 'c'}, {ErrorQueueCount, 'i', 'c'}, {SourceInterlockFailed, 'b', 'c'},
 	{CalibrationLocked, 'b', 'v', .def = 1}, {CalibrationCode, 's', 'v', .sdef = "KI006485"},
@@ -215,17 +219,50 @@ static double source_at(Dev *d, int k)
 	return G(d, X_RAMP_MODE) != Linear ? a * pow(b / a, (double)j / (n - 1)) : a + (b - a) * j / (n - 1);
 }
 
-/* What the function reads for sample k: I = V/R clamped at the source's current limit. */
+/* Per measurement function: its range, auto-ranging and its limits, aperture (in line cycles) and ranges. */
+typedef struct { int f, range, autor, ulimit, llimit, aperture; const double *ranges; } Func;
+static const Func funcs[] = {
+	{DcVolts, DcvRange, DcvRangeAutoEnabled, DcvAutoRangeUlimit, DcvAutoRangeLlimit, DcvApertureTime, volt_ranges},
+	{_2WireRes, ResRange, ResRangeAutoEnabled, ResAutoRangeUlimit, ResAutoRangeLlimit, ResApertureTime, ohm_ranges},
+	{Charge, ChargeRange, ChargeRangeAutoEnabled, ChargeAutoRangeUlimit, ChargeAutoRangeLlimit, ChargeApertureTime, charge_ranges},
+	{DcCurrent, DciRange, DciRangeAutoEnabled, DciAutoRangeUlimit, DciAutoRangeLlimit, DciApertureTime, current_ranges},
+};
+/* Function f, or DC current for any other. */
+static const Func *func(double f)
+{
+	int k = 0;
+	while (k < 3 && funcs[k].f != (int)f) k++;
+	return &funcs[k];
+}
+
+/* What function fn reads for sample k: I = V/R clamped at the source's current limit. */
+static double value(Dev *d, const Func *fn, int k, double *v, int *flags)
+{
+	double i = (*v = source_at(d, k)) / LOAD, lim = G(d, X_SRC_LIMIT);
+	if (fabs(i) > lim) { i = copysign(lim, i); *v = i * LOAD; *flags |= F_COMPLIANCE; }
+	switch (fn->f) {
+	case DcVolts: return *v;
+	case _2WireRes: return i ? *v / i : OVER_RANGE;
+	case Charge: return i * G(d, ChargeApertureTime) / G(d, PowerlineFreq);
+	}
+	return i;
+}
+
+/* The range that fn reads x on: its own with auto-ranging off, else the smallest that holds x
+   within the auto-range limits. */
+static double range_of(Dev *d, const Func *fn, double x)
+{
+	const double *r = fn->ranges;
+	if (!G(d, fn->autor)) return G(d, fn->range);
+	while (r[1] != END && (fabs(x) > *r || *r < G(d, fn->llimit)) && r[1] <= G(d, fn->ulimit) * (1 + 1e-9)) r++;
+	return *r;
+}
+
+/* What the present function reads for sample k, overflowing beyond the range it reads on. */
 static double raw(Dev *d, int k, double *v, int *flags)
 {
-	double i = (*v = source_at(d, k)) / LOAD, lim = G(d, X_SRC_LIMIT), x, r = 0;
-	if (fabs(i) > lim) { i = copysign(lim, i); *v = i * LOAD; *flags |= F_COMPLIANCE; }
-	switch ((int)G(d, Function)) {
-	case DcVolts: x = *v; if (!G(d, DcvRangeAutoEnabled)) r = G(d, DcvRange); break;
-	case _2WireRes: x = i ? *v / i : OVER_RANGE; if (!G(d, ResRangeAutoEnabled)) r = G(d, ResRange); break;
-	case Charge: x = i * G(d, ChargeApertureTime) / G(d, PowerlineFreq); if (!G(d, ChargeRangeAutoEnabled)) r = G(d, ChargeRange); break;
-	default: x = i; if (!G(d, DciRangeAutoEnabled)) r = G(d, DciRange);
-	}
+	const Func *fn = func(G(d, Function));
+	double x = value(d, fn, k, v, flags), r = range_of(d, fn, x);
 	if (fabs(x) >= OVER_RANGE || (r > 0 && fabs(x) > r)) { *flags |= F_OVERFLOW; return OVER_RANGE; }
 	return x;
 }
@@ -315,6 +352,13 @@ static int special6485(Sess *s, const Attr *a, int set, Val *v)
 		break;
 	}
 	case BufTimestampReset: d->t0 = now(); d->tnext = 0; break;
+	case ApertureTime: { /* the present function's, in line cycles or seconds as ApertureTimeUnits says */
+		int ap = func(G(d, Function))->aperture;
+		double cycles = G(d, ApertureTimeUnits) == PowerLineCycles ? 1 : G(d, PowerlineFreq);
+		if (set) put(d, ap, v->d * cycles);
+		else v->d = G(d, ap) / cycles;
+		break;
+	}
 	case DigitalOutputClear: put(d, DigitalOutputLevel, 15); break;
 	case ZerocorrectAcquire: case KeyPress: break;
 	default:
@@ -346,14 +390,17 @@ static int command6485(Dev *d, const char *hdr, const char *arg, char *ans)
 	return 1;
 }
 
-/* The function, and its range: a range below zero turns its auto-ranging on. */
+/* The function, and its range: AutoRangeOn turns its auto-ranging on; another range turns it
+   off, AutoRangeOff holding the range that the function reads on now. */
 API int KE6485_ConfigureMeasurement(intptr_t h, int f, double range, double res)
 {
 	SESSION(h);
-	int r = f == DcVolts ? DcvRange : f == _2WireRes ? ResRange : f == Charge ? ChargeRange : DciRange;
-	int au = f == DcVolts ? DcvRangeAutoEnabled : f == _2WireRes ? ResRangeAutoEnabled : f == Charge ? ChargeRangeAutoEnabled : DciRangeAutoEnabled;
-	if (range < 0) return SETS(s, {Function, f}, {Range, range}, {ResolutionAbsolute, res}, {au, 1});
-	return SETS(s, {Function, f}, {Range, range}, {ResolutionAbsolute, res}, {r, range}, {au, 0});
+	const Func *fn = func(f);
+	int flags = 0;
+	double v;
+	if (range == AutoRangeOn) return SETS(s, {Function, f}, {Range, range}, {ResolutionAbsolute, res}, {fn->autor, 1});
+	if (range < 0) range = range_of(d, fn, value(d, fn, 0, &v, &flags));
+	return SETS(s, {Function, f}, {Range, range}, {ResolutionAbsolute, res}, {fn->range, range}, {fn->autor, 0});
 }
 
 API int KE6485_ConfigureDCVSense(intptr_t h, double range, double nplc, unsigned short guard, unsigned short ext, unsigned short autor)
@@ -382,10 +429,23 @@ API int KE6485_ConfigureAutoRangeLimits(intptr_t h, double upper, double lower)
 {
 	SESSION(h);
 	if (lower > upper) return fail(s, IVI_ERROR_INVALID_VALUE, "lower limit %g above upper limit %g", lower, upper);
-	int f = (int)G(d, Function);
-	int u = f == DcVolts ? DcvAutoRangeUlimit : f == _2WireRes ? ResAutoRangeUlimit : f == Charge ? ChargeAutoRangeUlimit : DciAutoRangeUlimit;
-	int l = f == DcVolts ? DcvAutoRangeLlimit : f == _2WireRes ? ResAutoRangeLlimit : f == Charge ? ChargeAutoRangeLlimit : DciAutoRangeLlimit;
-	return SETS(s, {AutoRangeUlimit, upper}, {AutoRangeLlimit, lower}, {u, upper}, {l, lower});
+	const Func *fn = func(G(d, Function));
+	return SETS(s, {AutoRangeUlimit, upper}, {AutoRangeLlimit, lower}, {fn->ulimit, upper}, {fn->llimit, lower});
+}
+/* The aperture is the present function's, kept in line cycles; the unit says how the caller counts it. */
+API int KE6485_ConfigureApertureTimeInfo(intptr_t h, double t, int unit)
+{
+	SESSION(h);
+	return SETS(s, {ApertureTimeUnits, unit}, {func(G(d, Function))->aperture, unit == PowerLineCycles ? t : t * G(d, PowerlineFreq)});
+}
+API int KE6485_GetApertureTimeInfo(intptr_t h, double *t, int *unit)
+{
+	SESSION(h);
+	Val v = {0, NULL};
+	get_attr(s, "", ApertureTime, 'd', &v);
+	if (t) *t = v.d;
+	if (unit) *unit = (int)G(d, ApertureTimeUnits);
+	return 0;
 }
 API int KE6485_ConfigureTriggerSlope(intptr_t h, int slope) { SESSION(h); return SETS(s, {TriggerSlope, slope}); }
 API int KE6485_ConfigureSourceTrigger(intptr_t h, int src, double delay) { SESSION(h); return SETS(s, {X_SRC_TRIG, src}, {SourceDelay, delay}); }

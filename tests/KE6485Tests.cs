@@ -81,6 +81,10 @@ namespace Dalsatec.Tests
 				double reading;
 				k.Read(100, out reading);
 				Assert.Equal(10 / Load, reading, 1e-20);
+				// AutoRangeOff turns auto-ranging off and holds the range that the present 10 nA reads on.
+				k.ConfigureMeasurement(K.DcCurrent, K.AutoRangeOff, 1e-12);
+				Assert.False(k.GetBoolean(KE6485Properties.DciRangeAutoEnabled, ""));
+				Assert.Equal(20e-9, k.GetDouble(KE6485Properties.DciRange, ""));
 				k.ConfigureDCVSense(20, 1, false, false, false);
 				k.ConfigureMeasurement(K.DcVolts, K.AutoRangeOn, 1e-6);
 				k.Read(100, out reading);
@@ -94,13 +98,22 @@ namespace Dalsatec.Tests
 				k.ConfigureMeasurement(K.Charge, K.AutoRangeOn, 1e-12);
 				k.Read(100, out reading);
 				Assert.Equal(10 / Load * 5 / 50, reading, 1e-20);
+				// The aperture is the present function's, one value both ways.
+				k.ConfigureApertureTimeInfo(2, K.PowerLineCycles);
+				k.Read(100, out reading);
+				Assert.Equal(10 / Load * 2 / 50, reading, 1e-20);
+				k.ConfigureCHARGESense(2e-6, 3, false, true, 1e-6);
+				double aperture;
+				int unit;
+				k.GetApertureTimeInfo(out aperture, out unit);
+				Assert.Equal(3, aperture);
+				k.ConfigureApertureTimeInfo(0.02, 0); // seconds: 1 line cycle at 50 Hz
+				Assert.Equal(1, k.GetDouble(KE6485Properties.ChargeApertureTime, ""), 9);
 				k.ConfigureDCISense(2e-9, 1, false, false);
 				k.ConfigureMeasurement(K.DcCurrent, 2e-9, 1e-12);
 				k.Read(100, out reading);
 				Assert.Equal(9.9e37, reading);
 				k.ConfigureApertureTimeInfo(0.5, K.PowerLineCycles);
-				double aperture;
-				int unit;
 				k.GetApertureTimeInfo(out aperture, out unit);
 				Assert.Equal(0.5, aperture);
 				k.ConfigureAutoZeroMode(K.AutoZeroOff);
@@ -109,6 +122,11 @@ namespace Dalsatec.Tests
 				k.ConfigureAutoRangeLimits(2e-3, 2e-9);
 				Assert.Equal(2e-3, k.GetDouble(KE6485Properties.DciAutoRangeUlimit, ""));
 				Assert.Throws<ExternalException>(() => k.ConfigureAutoRangeLimits(2e-9, 2e-3));
+				// Auto-ranging stays within the limits: 10 nA overflows the 2 nA range.
+				k.ConfigureMeasurement(K.DcCurrent, K.AutoRangeOn, 1e-12);
+				k.ConfigureAutoRangeLimits(2e-9, 2e-9);
+				k.Read(100, out reading);
+				Assert.Equal(9.9e37, reading);
 			}
 		}
 
@@ -120,14 +138,16 @@ namespace Dalsatec.Tests
 				k.ConfigureTrigger(K.External, 0.5);
 				k.ConfigureTriggerSlope(K.Negative);
 				k.ConfigureSourceTrigger(K.Tlink3, 0.01);
-				k.ConfigureArmLayer(2, K.Timer, 1, K.BypassOnce, 1, 2, 0);
+				k.ConfigureArmLayer(2, K.Pstest, 1, K.BypassOnce, 1, 2, 0);
 				k.ConfigureTriggerLayer(4, K.Tlink, 0.1, K.BypassNever, 3, 4, 0);
-				k.ConfigureMultiPoint(2, 3, K.Immediate, 0.1);
+				k.ConfigureMultiPoint(2, 3, K.Interval, 0.1);
 				k.ConfigureMeasCompleteDest(K.None);
+				k.ConfigureMeasCompleteDest(K.Tlink6);
+				Assert.Equal(K.Tlink6, k.GetInt32(KE6485Properties.MeasCompleteDest, ""));
 				Assert.Equal(K.External, k.GetInt32(KE6485Properties.TriggerSource, ""));
 				Assert.Equal(K.Negative, k.GetInt32(KE6485Properties.TriggerSlope, ""));
 				Assert.Equal(0.01, k.GetDouble(KE6485Properties.SourceDelay, ""));
-				Assert.Equal(K.Timer, k.GetInt32(KE6485Properties.ArmSource, ""));
+				Assert.Equal(K.Pstest, k.GetInt32(KE6485Properties.ArmSource, ""));
 				Assert.Equal(4, k.GetInt32(KE6485Properties.TrigCount, ""));
 				Assert.Equal(3, k.GetInt32(KE6485Properties.SampleCount, ""));
 				Assert.Throws<ExternalException>(() => k.ConfigureTriggerSlope(7));
@@ -253,7 +273,7 @@ namespace Dalsatec.Tests
 			{
 				k.ConfigureBuffer(K.ElementReading | K.ElementTime | K.ElementSource, K.FormatReal, 3, K.TimestampDelta);
 				k.EnableBuffer(true);
-				k.ConfigureMultiPoint(1, 2, K.Immediate, 0.25);
+				k.ConfigureMultiPoint(1, 2, K.Interval, 0.25);
 				Read(k, 2);
 				Read(k, 2);
 				int ts, count, n;
@@ -307,6 +327,13 @@ namespace Dalsatec.Tests
 				k.EnableSRQEvents(0);
 				k.Spoll(out srq);
 				Assert.False(srq);
+				k.ConfigureSRQEvents((uint)K.SrqOnCommandError);
+				k.EnableSRQEvents(1);
+				k.Spoll(out srq);
+				Assert.False(srq);
+				k.WriteInstrData("NOPE?");
+				k.Spoll(out srq);
+				Assert.True(srq);
 				k.ConfigureDO(9, 0.5, K.Ttl4ModeBusy, true);
 				Assert.Equal(9, k.GetInt32(KE6485Properties.DigitalOutputLevel, ""));
 				Assert.Throws<ExternalException>(() => k.ConfigureDO(16, 0.5, K.Ttl4ModeBusy, true));
