@@ -126,6 +126,8 @@ typedef struct {
 	void (*acquire)(Sess *s, Dev *d); /* fills rd and nrd: reading, time, source, flags */
 	unsigned (*events)(Dev *d); /* the SRQ conditions that hold now */
 	int nsetup;
+	const char *kept;   /* the SCPI settings (a header prefix) that the battery keeps through *RST and recalls */
+	const char *(*identity)(const char *name); /* the *IDN? answer of the instrument at a resource, where it differs from idn */
 } Model;
 static const Model M;
 
@@ -253,10 +255,15 @@ static Val *store_copy(const Val *from)
 	return v;
 }
 
+static int battery(const char *key) { return M.kept && !strncmp(key, M.kept, strlen(M.kept)); }
+/* Clears the SCPI settings but those that the battery keeps. */
 static void scpi_clear(Dev *d)
 {
-	for (int i = 0; i < d->nscpi; i++) { free(d->key[i]); free(d->val[i]); }
-	d->nscpi = 0;
+	int n = 0;
+	for (int i = 0; i < d->nscpi; i++)
+		if (battery(d->key[i])) { d->key[n] = d->key[i]; d->val[n++] = d->val[i]; }
+		else { free(d->key[i]); free(d->val[i]); }
+	d->nscpi = n;
 }
 static void scpi_put(Dev *d, const char *k, const char *v)
 {
@@ -266,6 +273,15 @@ static void scpi_put(Dev *d, const char *k, const char *v)
 	d->val = realloc(d->val, (d->nscpi + 1) * sizeof *d->val);
 	d->key[d->nscpi] = strdup(k);
 	d->val[d->nscpi++] = strdup(v);
+}
+static U void scpi_del(Dev *d, const char *k)
+{
+	for (int i = 0; i < d->nscpi; i++)
+		if (!strcmp(d->key[i], k)) {
+			free(d->key[i]); free(d->val[i]);
+			d->key[i] = d->key[--d->nscpi]; d->val[i] = d->val[d->nscpi];
+			return;
+		}
 }
 static const char *scpi_val(Dev *d, const char *k)
 {
@@ -357,7 +373,7 @@ static Dev *dev_new(const char *name)
 	snprintf(d->name, sizeof d->name, "%s", name);
 	d->vsession = ++vs;
 	d->t0 = now();
-	d->idn = M.idn;
+	d->idn = M.identity ? M.identity(name) : M.idn;
 	d->command = M.command;
 	dev_reset(d);
 	return d;
@@ -467,9 +483,9 @@ static int open_session(const char *rsrc, int idq, int rst, const char *opts, in
 	if (st < 0) { free(s); return st; }
 	Dev *d = dev_get(key);
 	if (!reconnect && rst) power_on(d);
-	if (!reconnect && idq && strncmp(strchr(M.idn, ',') + 1, M.model, strlen(M.model))) {
+	if (!reconnect && idq && strncmp(strchr(d->idn, ',') + 1, M.model, strlen(M.model))) {
 		free(s);
-		return fail(NULL, IVI_ERROR_FAIL_ID_QUERY, "%s", M.idn);
+		return fail(NULL, IVI_ERROR_FAIL_ID_QUERY, "%s", d->idn);
 	}
 	s->d = d;
 	s->h = ++lasth;

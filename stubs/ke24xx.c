@@ -83,12 +83,25 @@ static const char *setting(Dev *d, const char *def, const char *fmt, ...)
 
 static const char *fn(int f) { return f ? "CURR" : "VOLT"; }
 
+/* A USB resource name carries the model code: 0x2430 is a 2430, the model with a pulse mode;
+   any other name is a 2400. */
+static const char *identity(const char *name)
+{
+	long model = 0;
+	if (sscanf(name, "USB%*d::%*[^:]::%li", &model) == 1 && model == 0x2430) return "SIMULATED INSTRUMENTS,MODEL 2430,0000003,C01 (stand-in)";
+	return M.idn;
+}
+static int is2430(Dev *d) { return strstr(d->idn, "MODEL 2430") != NULL; }
+/* A 2430 sourcing pulses: the Ke2430* rules apply. */
+static int pulsed(Dev *d) { return is2430(d) && !strcmp(setting(d, "DC", "SOUR:FUNC:SHAP"), "PULS"); }
+
 static int code(Sess *s, int x, int n) { return x < 0 || x >= n ? fail(s, UnsupportedRange, "code %d", x) : 0; }
 
 /* Sends prefix's range: code 0 is auto range, others must be in the table. */
 static int range(Sess *s, const char *prefix, const double *table, int c)
 {
 	if (c < 0 || c > 23 || (c && !table[c])) return fail(s, UnsupportedRange, "range code %d", c);
+	if (!c && pulsed(s->d)) return fail(s, Ke2430AutorangeNotAllowed, "%s", prefix);
 	if (c) send(s->d, "%s:RANG:AUTO OFF;%s:RANG %g", prefix, prefix, table[c]);
 	else send(s->d, "%s:RANG:AUTO ON", prefix);
 	return 0;
@@ -107,7 +120,8 @@ static int function(Sess *s, int f)
 	return f == 0 || f == 1 ? f : fail(s, UnsupportedSourceFunc, "%d", f);
 }
 
-/* Source function f, its range and compliance, and the other quantity's sense range and speed. */
+/* Source function f, its range and compliance, and the other quantity's sense range and speed;
+   one arm cycle, so that a Perform_* call takes just its own points. */
 static int dc(Sess *s, int f, int srange, double comp, double prot, int sense, int speed)
 {
 	int st;
@@ -118,7 +132,7 @@ static int dc(Sess *s, int f, int srange, double comp, double prot, int sense, i
 	if ((st = code(s, speed, 3)) < 0 || (st = range(s, src, table, srange)) < 0) return st;
 	if (comp <= 0 || comp > (f ? 210 : 1.05)) return fail(s, UnsupportedRange, "compliance %g", comp);
 	if ((st = range(s, sen, f ? volt_ranges : amp_ranges, sense)) < 0) return st;
-	send(s->d, "SOUR:FUNC %s;%s:PROT %g;%s:NPLC %g;SENS:FUNC '%s'", fn(f), sen, comp, sen, speeds[speed], fn(!f));
+	send(s->d, "SOUR:FUNC %s;%s:PROT %g;%s:NPLC %g;SENS:FUNC '%s';ARM:COUN 1", fn(f), sen, comp, sen, speeds[speed], fn(!f));
 	if (prot > 0) send(s->d, "SOUR:VOLT:PROT %g", prot);
 	return 0;
 }
@@ -156,8 +170,9 @@ static int list(Sess *s, int f, int n, const double *x)
 	return 0;
 }
 
-/* The source function and level of point k of the configured source mode. */
-static double level_at(Dev *d, int k, int *f)
+/* The source function and level of point k of the configured source mode, and a memory
+   point's own compliance (0 for the present one). */
+static double level_at(Dev *d, int k, int *f, double *comp)
 {
 	const char *func = setting(d, "VOLT", "SOUR:FUNC");
 	if (!strcmp(func, "MEM")) {
@@ -165,7 +180,7 @@ static double level_at(Dev *d, int k, int *f)
 		for (loc = 1; loc <= 100; loc++) n += setting(d, NULL, "SOUR:LIST:POIN%d", loc) != NULL;
 		for (loc = 1, k %= n ? n : 1; loc <= 100; loc++) {
 			const char *p = setting(d, NULL, "SOUR:LIST:POIN%d", loc);
-			if (p && !k--) { *f = *p == 'C'; return atof(strchr(p, ',') + 1); }
+			if (p && !k--) { *f = *p == 'C'; *comp = atof(strrchr(p, ',') + 1); return atof(strchr(p, ',') + 1); }
 		}
 		*f = 0;
 		return 0;
@@ -192,9 +207,11 @@ static double level_at(Dev *d, int k, int *f)
 static void measure(Dev *d, int k, double *r)
 {
 	int f, comp = 0;
-	double x = level_at(d, k, &f), v, i;
+	double own = 0, x = level_at(d, k, &f, &own), v, i;
 	double icomp = NUM(d, 105e-6, "SENS:CURR:PROT"), vcomp = NUM(d, 21, "SENS:VOLT:PROT"), prot = NUM(d, 1e9, "SOUR:VOLT:PROT");
-	if (strcmp(setting(d, "OFF", "OUTP"), "ON")) x = 0;
+	if (own) *(f ? &vcomp : &icomp) = own;
+	/* no source with the output off or a tripped interlock */
+	if (strcmp(setting(d, "OFF", "OUTP"), "ON") || !strcmp(setting(d, "OFF", "SOUR:INT"), "ON")) x = 0;
 	if (f) {
 		i = x, v = i * LOAD;
 		double lim = fmin(vcomp, prot);
@@ -212,7 +229,14 @@ static void measure(Dev *d, int k, double *r)
 static void initiate(Dev *d)
 {
 	int n = (int)(fmax(1, NUM(d, 1, "ARM:COUN")) * fmax(1, NUM(d, 1, "TRIG:COUN")));
+	int autoclear = !strcmp(setting(d, "OFF", "SOUR:CLE:AUTO"), "ON");
 	if (!strcmp(setting(d, "OFF", "SENS:DIAG:TIM:RES:AUTO"), "ON")) d->t0 = now();
+	for (int f = 0; f < 2; f++) { /* the trigger sources a triggered level: it becomes the immediate one */
+		char key[24];
+		snprintf(key, sizeof key, "SOUR:%s:TRIG", fn(f));
+		if (scpi_val(d, key)) { send(d, "SOUR:%s:IMM %s", fn(f), scpi_val(d, key)); scpi_del(d, key); }
+	}
+	if (autoclear) send(d, "OUTP ON"); /* auto-clear: the output is on for the readings only */
 	d->reg[1][0] = 0;
 	d->nrd = 0;
 	for (int k = 0; k < n && k < NRD; k++) {
@@ -221,6 +245,7 @@ static void initiate(Dev *d)
 		if (!strcmp(setting(d, "NEV", "TRAC:FEED:CONT"), "NEXT") && d->nbuf < NUM(d, 100, "TRAC:POIN") && d->nbuf < NRD)
 			memcpy(d->buf[d->nbuf++], d->rd[k], sizeof d->rd[k]);
 	}
+	if (autoclear) send(d, "OUTP OFF");
 	d->state = 2;
 	d->reg[1][0] |= 64 | (d->nbuf ? 256 : 0) | (d->nbuf && d->nbuf >= NUM(d, 100, "TRAC:POIN") ? 512 : 0);
 	d->reg[2][0] = 1024;
@@ -245,14 +270,16 @@ static int command24xx(Dev *d, const char *hdr, const char *arg, char *ans)
 	return 1;
 }
 
-/* The elements that mask selects (voltage, current, resistance, time) of n readings. */
+/* The elements that mask selects (voltage, current, resistance, time) of n readings; the
+   buffer's times as its timestamp format says. */
 static int elements(Sess *s, double (*rd)[4], int n, int mask, int *count, double *values)
 {
+	int delta = rd == s->d->buf && !strcmp(setting(s->d, "ABS", "TRAC:TST:FORM"), "DELT");
 	if (count) *count = 0;
 	if (mask <= 0 || mask > 15) return fail(s, UnsupportedRange, "elements %d", mask);
 	for (int k = 0, j = 0; k < n && values; k++)
 		for (int e = 0; e < 4; e++)
-			if (mask & 1 << e) values[j++] = e == 3 && !strcmp(setting(s->d, "ABS", "TRAC:TST:FORM"), "DELT") ? rd[k][3] - rd[k > 0 ? k - 1 : 0][3] : rd[k][e];
+			if (mask & 1 << e) values[j++] = e == 3 && delta ? rd[k][3] - rd[k > 0 ? k - 1 : 0][3] : rd[k][e];
 	if (count) *count = n;
 	return 0;
 }
@@ -351,14 +378,16 @@ API int Ke24xx_Perform_List_VI(intptr_t h, int n, double *x, double comp, double
 	return st < 0 ? st : perform(s, 1, reading);
 }
 
-/* SOUR:FUNC and SOUR:<function>:MODE, the shape (pulses only on a 2430) and the range. */
+/* SOUR:FUNC and SOUR:<function>:MODE, the shape (SOUR:FUNC:SHAP, pulses only on a 2430) and the range. */
 API int Ke24xx_ConfigureSourceMode(intptr_t h, int f, int mode, int shape, int rng)
 {
 	SESSION(h);
 	static const char *modes[] = {"FIX", "SWE", "LIST"};
 	int st;
-	if ((st = function(s, f)) < 0 || (st = code(s, mode, 3)) < 0 || (st = code(s, shape, 2)) < 0) return st;
-	if (shape) return fail(s, NotA2430, "pulse shape");
+	if ((st = function(s, f)) < 0 || (f = st, st = code(s, mode, 3)) < 0 || (st = code(s, shape, 2)) < 0) return st;
+	if (shape && !is2430(d)) return fail(s, NotA2430, "pulse shape");
+	if (shape && !rng) return fail(s, Ke2430AutorangeNotAllowed, "source range");
+	if (is2430(d)) send(d, "SOUR:FUNC:SHAP %s", shape ? "PULS" : "DC");
 	char src[16];
 	snprintf(src, sizeof src, "SOUR:%s", fn(f));
 	if ((st = range(s, src, f ? amp_ranges : volt_ranges, rng)) < 0) return st;
@@ -368,6 +397,7 @@ API int Ke24xx_ConfigureSourceMode(intptr_t h, int f, int mode, int shape, int r
 API int Ke24xx_ConfigureSourceDelay(intptr_t h, unsigned short aut, double delay)
 {
 	SESSION(h);
+	if (pulsed(d)) return fail(s, Ke2430IgnoredCommand, "the source delay: pulses take the pulse delay");
 	if (delay < 0 || delay > 9999.998) return fail(s, UnsupportedRange, "delay %g", delay);
 	send(d, "SOUR:DEL:AUTO %s;SOUR:DEL %g", ON(aut), delay);
 	return 0;
@@ -375,8 +405,10 @@ API int Ke24xx_ConfigureSourceDelay(intptr_t h, unsigned short aut, double delay
 API int Ke24xx_ConfigurePulse(intptr_t h, double width, double delay)
 {
 	SESSION(h);
-	(void)width, (void)delay;
-	return fail(s, NotA2430, "pulse width and delay");
+	if (!is2430(d)) return fail(s, NotA2430, "pulse width and delay");
+	if (width <= 0 || delay < 0) return fail(s, UnsupportedRange, "pulse width %g, delay %g", width, delay);
+	send(d, "SOUR:PULS:WIDT %g;SOUR:PULS:DEL %g", width, delay);
+	return 0;
 }
 API int Ke24xx_ConfigureSourceCompliance(intptr_t h, int f, double x)
 {
@@ -422,6 +454,7 @@ API int Ke24xx_ConfigureOutputOffMode(intptr_t h, int mode)
 	SESSION(h);
 	static const char *modes[] = {"HIMP", "NORM", "ZERO", "GUAR"};
 	int st = code(s, mode, 4);
+	if (st >= 0 && mode != 1 && pulsed(d)) return fail(s, Ke2430OffModeNotAllowed, "%s, pulses take NORM", modes[mode]);
 	if (st >= 0) send(d, "OUTP:SMOD %s", modes[mode]);
 	return st;
 }
@@ -446,10 +479,17 @@ API int Ke24xx_RecallMemSweepPoint(intptr_t h, int loc)
 	return 0;
 }
 
-API int Ke24xx_EnableConcurrent(intptr_t h, unsigned short on) { SESSION(h); send(d, "SENS:FUNC:CONC %s", ON(on)); return 0; }
+API int Ke24xx_EnableConcurrent(intptr_t h, unsigned short on)
+{
+	SESSION(h);
+	if (on && pulsed(d)) return fail(s, Ke2430ConcNotAllowed, "SENS:FUNC:CONC ON");
+	send(d, "SENS:FUNC:CONC %s", ON(on));
+	return 0;
+}
 API int Ke24xx_SelectSenseFunc(intptr_t h, unsigned short v, unsigned short i, unsigned short r)
 {
 	SESSION(h);
+	if ((v != 0) + (i != 0) + (r != 0) > 1 && pulsed(d)) return fail(s, Ke2430ConcNotAllowed, "more than one sense function");
 	if ((v != 0) + (i != 0) + (r != 0) > 1 && strcmp(setting(d, "ON", "SENS:FUNC:CONC"), "ON"))
 		return fail(s, ConcNotEnabled, "SENS:FUNC:CONC is OFF");
 	send(d, "SENS:FUNC %s%s%s%s%s", v ? "'VOLT'" : "", v && (i || r) ? "," : "", i ? "'CURR'" : "", i && r ? "," : "", r ? "'RES'" : "");
@@ -471,6 +511,7 @@ API int Ke24xx_ConfigureRESSense(intptr_t h, int rng, double x, int mode, unsign
 {
 	SESSION(h);
 	int st = code(s, mode, 2);
+	if (st >= 0 && ocom && pulsed(d)) return fail(s, Ke2430OcomNotAllowed, "SENS:RES:OCOM ON");
 	if (st < 0 || (st = nplc(s, "SENS:RES", x)) < 0 || (st = range(s, "SENS:RES", ohm_ranges, rng)) < 0) return st;
 	send(d, "SENS:RES:MODE %s;SENS:RES:OCOM %s", mode ? "AUTO" : "MAN", ON(ocom));
 	return 0;
@@ -480,11 +521,18 @@ API int Ke24xx_ConfigureFilter(intptr_t h, int type, int count)
 	SESSION(h);
 	int st = code(s, type, 2);
 	if (st < 0) return st;
+	if (pulsed(d)) return fail(s, Ke2430FilterNotAllowed, "SENS:AVER");
 	if (count < 1 || count > 100) return fail(s, UnsupportedRange, "filter count %d", count);
 	send(d, "SENS:AVER:TCON %s;SENS:AVER:COUN %d", type ? "REP" : "MOV", count);
 	return 0;
 }
-API int Ke24xx_EnableFilter(intptr_t h, unsigned short on) { SESSION(h); send(d, "SENS:AVER:STAT %s", ON(on)); return 0; }
+API int Ke24xx_EnableFilter(intptr_t h, unsigned short on)
+{
+	SESSION(h);
+	if (on && pulsed(d)) return fail(s, Ke2430FilterNotAllowed, "SENS:AVER:STAT ON");
+	send(d, "SENS:AVER:STAT %s", ON(on));
+	return 0;
+}
 
 static const char *trigger_sources[] = {"IMM", "TIM", "MAN", "BUS", "TLIN", "NST", "PST", "BST"};
 API int Ke24xx_ConfigureArmLayer(intptr_t h, int count, int src, double timer, int dir, int in, int out, int output)
@@ -620,12 +668,8 @@ API int Ke24xx_ResetBatteryBackRAM(intptr_t h)
 	SESSION(h);
 	send(d, "SENS:DIAG:BATT:RAM");
 	for (int i = 0; i < 5; i++) { free(d->saved[i]); d->saved[i] = NULL; }
-	for (int loc = 1; loc <= 100; loc++) {
-		char key[24];
-		snprintf(key, sizeof key, "SOUR:LIST:POIN%d", loc);
-		for (int i = 0; i < d->nscpi; i++)
-			if (!strcmp(d->key[i], key)) { free(d->key[i]); free(d->val[i]); d->key[i] = d->key[--d->nscpi]; d->val[i] = d->val[d->nscpi]; }
-	}
+	for (int i = d->nscpi; i-- > 0; )
+		if (battery(d->key[i])) scpi_del(d, d->key[i]);
 	d->nbuf = 0;
 	return 0;
 }
@@ -637,6 +681,7 @@ API int Ke24xx_SaveSetup(intptr_t h, int n)
 	char *text = malloc(1);
 	text[0] = 0;
 	for (int i = 0; i < d->nscpi; i++) {
+		if (battery(d->key[i])) continue; /* memory points are kept apart from the setups */
 		text = realloc(text, len + strlen(d->key[i]) + strlen(d->val[i]) + 3);
 		len += sprintf(text + len, "%s\t%s\n", d->key[i], d->val[i]);
 	}
@@ -708,7 +753,8 @@ static unsigned events(Dev *d)
 	int m = d->reg[1][1];
 	return (d->neq ? 1u : 0) | (d->out[0] ? 2u : 0) | (d->esr & 1 ? 4u : 0) | (d->state == 2 ? 32768u : 0)
 		| (m & 64 ? 4194304u : 0) | (m & 256 ? 16777216u : 0) | (m & 512 ? 33554432u : 0)
-		| (m & 1024 ? 67108864u : 0) | (m & 16384 ? 0x80000000u : 0);
+		| (m & 1024 ? 67108864u : 0) | (m & 16384 ? 0x80000000u : 0)
+		| (unsigned)(d->reg[0][1] & 60) << 1; /* query, device, execution, command error: twice their event bit */
 }
 API int Ke24xx_GetSRQ(intptr_t h, unsigned short *x) { SESSION(h); if (x) *x = (events(d) & d->srq) != 0; return 0; }
 API int Ke24xx_Spoll(intptr_t h, int *x) { SESSION(h); if (x) *x = stb24xx(d) | ((events(d) & d->srq) ? 64 : 0); return 0; }
@@ -750,5 +796,5 @@ API int Ke24xx_ClearErrorQueue(intptr_t h) { SESSION(h); d->neq = 0; return 0; }
 
 static const Model M = {
 	"MODEL 24", "SIMULATED INSTRUMENTS,MODEL 2400,0000003,C01 (stand-in)",
-	NULL, 0, texts, command24xx, NULL, NULL, NULL, 5,
+	NULL, 0, texts, command24xx, NULL, NULL, NULL, 5, "SOUR:LIST:POIN", identity,
 };

@@ -80,6 +80,11 @@ namespace Dalsatec.Tests
 				k.Configure_DC_VI(K._2VRange, 1e-3, 20, 1.5, K._1mARange, K.SlowSpeed);
 				Assert.Equal("1.5", Query(k, "SOUR:VOLT:IMM?"));
 				Fails(K.UnsupportedRange, () => k.Configure_DC_IV(K._1mARange, 10, 1e-3, 40, K.MediumSpeed));
+				// A Perform_* call takes one arm cycle: it writes its own point only.
+				k.ConfigureArmLayer(3, K.TrigOnImmediate, 0, K.TlinkDirSource, 1, 2, K.ArmOutNever);
+				double[] two = { 0, -1 };
+				k.Perform_DC_IV(K._1mARange, 10, 1e-3, K._20VRange, K.MediumSpeed, two);
+				Assert.Equal(new[] { 1e-3 * Load, -1 }, two);
 			}
 		}
 
@@ -125,19 +130,30 @@ namespace Dalsatec.Tests
 				Fails(K.ErrorCreatingList, () => k.Configure_List_IV(0, new double[0], 4, K.AutoRange, K.FastSpeed));
 				k.ConfigureSourceMode(K.SourceCurrentFunction, K.SourceFixedMode, K.SourceDcShape, K.AutoRange);
 				k.ConfigureSourceCompliance(K.SourceCurrentFunction, 10);
+				k.SaveMemSweepPoint(1);
+				k.SaveSetup(K.UserSetup0);
 				k.ConfigureSourceLevel(K.SourceCurrentFunction, 1e-3, K.SourceLevelImmediate);
 				k.SaveMemSweepPoint(1);
+				k.ConfigureSourceCompliance(K.SourceCurrentFunction, 2);
 				k.ConfigureSourceLevel(K.SourceCurrentFunction, 4e-3, K.SourceLevelImmediate);
 				k.SaveMemSweepPoint(2);
+				k.ConfigureSourceCompliance(K.SourceCurrentFunction, 10);
 				k.UseMemorySweepMode();
 				k.ConfigureTriggerLayer(2, K.TrigOnImmediate, 0, K.TlinkDirSource, 1, K.TrgInOutNever, 2, K.TrgInOutNever);
 				k.EnableSourceOutput(true);
 				int n;
 				k.Read(K.ReadVoltage, out n, r);
-				Assert.Equal(new double[] { 1, 4 }, new[] { r[0], r[1] });
+				// Each point sources with its own compliance: 4 mA stops at the 2 V it was saved with.
+				Assert.Equal(new double[] { 1, 2 }, new[] { r[0], r[1] });
+				// The points are kept like the setups: reset, init with reset and a recall leave them.
+				k.reset();
+				k.RecallSetup(K.UserSetup0);
+				new Ke24xx("GPIB1::4::INSTR", true, true).Dispose();
 				k.RecallMemSweepPoint(1);
 				Assert.Equal("0.001", Query(k, "SOUR:CURR:IMM?"));
 				Fails(K.UnsupportedRange, () => k.RecallMemSweepPoint(3));
+				k.ResetBatteryBackRAM();
+				Fails(K.UnsupportedRange, () => k.RecallMemSweepPoint(1));
 			}
 		}
 
@@ -170,9 +186,54 @@ namespace Dalsatec.Tests
 				k.EnableSourceOutput(false);
 				k.Read(K.ReadVoltage, out n, r);
 				Assert.Equal(0.0, r[0]);
+				// Auto-clear turns the output on for each reading and off after it.
+				k.ConfigureVSourceProtection(20);
+				k.ConfigureSourceCompliance(K.SourceCurrentFunction, 10);
+				k.ConfigureSourceMode(K.SourceCurrentFunction, K.SourceListMode, K.SourceDcShape, K._10mARange);
+				k.ConfigureSourceList(K.SourceCurrentFunction, 3, new[] { 1e-3, 2e-3, 7e-3 });
+				k.EnableSourceAutoClear(true);
+				k.Read(K.ReadVoltage, out n, r);
+				Assert.Equal(new[] { 1, 2, 7e-3 * Load }, new[] { r[0], r[1], r[2] });
+				Assert.Equal("OFF", Query(k, "OUTP?"));
+				k.EnableSourceAutoClear(false);
+				// SourceActualFunction is the present function; a triggered level is sourced when the trigger comes.
+				k.ConfigureSourceMode(K.SourceVoltageFunction, K.SourceFixedMode, K.SourceDcShape, K._20VRange);
+				k.ConfigureSourceMode(K.SourceActualFunction, K.SourceFixedMode, K.SourceDcShape, K._2VRange);
+				Assert.Equal(new[] { "VOLT", "2" }, new[] { Query(k, "SOUR:FUNC?"), Query(k, "SOUR:VOLT:RANG?") });
+				k.ConfigureSourceCompliance(K.SourceVoltageFunction, 0.1);
+				k.ConfigureSourceLevel(K.SourceVoltageFunction, 1.5, K.SourceLevelImmediate);
+				k.ConfigureSourceLevel(K.SourceVoltageFunction, 1.2, K.SourceLevelTriggered);
+				k.EnableSourceOutput(true);
+				k.Read(K.ReadCurrent, out n, r);
+				Assert.Equal(1.2 / Load, r[0], 12);
+				k.ConfigureSourceLevel(K.SourceVoltageFunction, 1.5, K.SourceLevelImmediate);
+				k.Read(K.ReadCurrent, out n, r);
+				Assert.Equal(1.5 / Load, r[0], 12);
 				Fails(K.NotA2430, () => k.ConfigurePulse(1e-3, 1e-3));
 				Fails(K.NotA2430, () => k.ConfigureSourceMode(K.SourceCurrentFunction, K.SourceFixedMode, K.SourcePulseShape, K.AutoRange));
 				Fails(K.UnsupportedSourceFunc, () => k.ConfigureSourceLevel(2, 1, K.SourceLevelImmediate));
+			}
+			// A USB name with the model code 0x2430 reaches a 2430: pulses, and the rules of pulse mode.
+			using (Ke24xx k = new Ke24xx("USB0::0x05E6::0x2430::4711::INSTR", true, true))
+			{
+				Assert.StartsWith("SIMULATED INSTRUMENTS,MODEL 2430,", Query(k, "*IDN?"));
+				k.ConfigurePulse(1e-3, 2e-3);
+				Assert.Equal("0.001", Query(k, "SOUR:PULS:WIDT?"));
+				Fails(K.Ke2430AutorangeNotAllowed, () => k.ConfigureSourceMode(K.SourceCurrentFunction, K.SourceFixedMode, K.SourcePulseShape, K.AutoRange));
+				k.ConfigureSourceMode(K.SourceCurrentFunction, K.SourceFixedMode, K.SourcePulseShape, K._10mARange);
+				k.ConfigureSourceCompliance(K.SourceCurrentFunction, 10);
+				k.ConfigureSourceLevel(K.SourceCurrentFunction, 2e-3, K.SourceLevelImmediate);
+				k.EnableSourceOutput(true);
+				int n;
+				double[] r = new double[1];
+				k.Read(K.ReadVoltage, out n, r);
+				Assert.Equal(2e-3 * Load, r[0]);
+				Fails(K.Ke2430ConcNotAllowed, () => k.EnableConcurrent(true));
+				Fails(K.Ke2430OffModeNotAllowed, () => k.ConfigureOutputOffMode(K.OffModeZero));
+				Fails(K.Ke2430AutorangeNotAllowed, () => k.ConfigureDCVSense(K.AutoRange, 1));
+				Fails(K.Ke2430OcomNotAllowed, () => k.ConfigureRESSense(K._2kOhmsRange, 1, K.AutoOhms, true));
+				Fails(K.Ke2430FilterNotAllowed, () => k.EnableFilter(true));
+				Fails(K.Ke2430IgnoredCommand, () => k.ConfigureSourceDelay(false, 0.01));
 			}
 		}
 
@@ -237,7 +298,9 @@ namespace Dalsatec.Tests
 				k.ConfigureBuffer(3, K.BufTstmodeDelta);
 				int n;
 				double[] r = new double[6];
-				k.Read(K.ReadVoltage, out n, r);
+				// The buffer's timestamp format leaves Read's time since the timestamp was reset.
+				k.Read(K.ReadTime, out n, r);
+				Assert.True(r[0] > 0);
 				k.EnableBuffer(true);
 				for (int i = 0; i < 4; i++)
 					k.Read(K.ReadVoltage, out n, r);
@@ -349,12 +412,22 @@ namespace Dalsatec.Tests
 				k.ClearEventRegisters();
 				k.ReadRegister(K.RegOperEvent, out x);
 				Assert.Equal(0, x);
+				k.ConfigureSRQEvents((uint)K.SrqOnCommandError);
+				k.GetSRQ(out srq);
+				Assert.False(srq);
+				k.WriteInstrData("BAD?");
+				k.GetSRQ(out srq);
+				Assert.True(srq);
 				bool tripped;
 				k.QueryInterlockTripped(out tripped);
 				Assert.False(tripped);
 				k.EnableInterlock(true);
 				k.QueryInterlockTripped(out tripped);
 				Assert.True(tripped);
+				// A tripped interlock holds the output off.
+				double[] v = new double[1];
+				k.Read(K.ReadVoltage, out n, v);
+				Assert.Equal(0.0, v[0]);
 				Fails(K.UnsupportedRange, () => k.WriteRegister(K.RegStb, 1));
 			}
 		}
