@@ -273,7 +273,7 @@ namespace Dalsatec.Tests
 			{
 				k.ConfigureBuffer(K.ElementReading | K.ElementTime | K.ElementSource, K.FormatReal, 3, K.TimestampDelta);
 				k.EnableBuffer(true);
-				k.ConfigureMultiPoint(1, 2, K.Interval, 0.25);
+				k.ConfigureMultiPoint(1, 2, K.Interval, 5);
 				Read(k, 2);
 				Read(k, 2);
 				int ts, count, n;
@@ -284,7 +284,7 @@ namespace Dalsatec.Tests
 				Assert.Equal(9, n);
 				Assert.Equal(10 / Load, data[6], 1e-20);
 				// The second acquisition goes on where the first one's sample intervals ended.
-				Assert.Equal(new[] { 0.25, 0.25 }, new[] { Math.Round(data[4], 6), Math.Round(data[7], 6) });
+				Assert.Equal(new[] { 5.0, 5.0 }, new[] { Math.Round(data[4], 6), Math.Round(data[7], 6) });
 				Assert.Equal(10, data[8]);
 				k.ClearBuffer();
 				k.GetBufferInfo(out ts, out count);
