@@ -94,6 +94,8 @@ static const char *identity(const char *name)
 static int is2430(Dev *d) { return strstr(d->idn, "MODEL 2430") != NULL; }
 /* A 2430 sourcing pulses: the Ke2430* rules apply. */
 static int pulsed(Dev *d) { return is2430(d) && !strcmp(setting(d, "DC", "SOUR:FUNC:SHAP"), "PULS"); }
+/* The simulated fixture has no interlock wired, so an enabled interlock reads tripped. */
+static int tripped(Dev *d) { return !strcmp(setting(d, "OFF", "SOUR:INT"), "ON"); }
 
 static int code(Sess *s, int x, int n) { return x < 0 || x >= n ? fail(s, UnsupportedRange, "code %d", x) : 0; }
 
@@ -211,7 +213,7 @@ static void measure(Dev *d, int k, double *r)
 	double icomp = NUM(d, 105e-6, "SENS:CURR:PROT"), vcomp = NUM(d, 21, "SENS:VOLT:PROT"), prot = NUM(d, 1e9, "SOUR:VOLT:PROT");
 	if (own) *(f ? &vcomp : &icomp) = own;
 	/* no source with the output off or a tripped interlock */
-	if (strcmp(setting(d, "OFF", "OUTP"), "ON") || !strcmp(setting(d, "OFF", "SOUR:INT"), "ON")) x = 0;
+	if (strcmp(setting(d, "OFF", "OUTP"), "ON") || tripped(d)) x = 0;
 	if (f) {
 		i = x, v = i * LOAD;
 		double lim = fmin(vcomp, prot);
@@ -234,7 +236,8 @@ static void initiate(Dev *d)
 	for (int f = 0; f < 2; f++) { /* the trigger sources a triggered level: it becomes the immediate one */
 		char key[24];
 		snprintf(key, sizeof key, "SOUR:%s:TRIG", fn(f));
-		if (scpi_val(d, key)) { send(d, "SOUR:%s:IMM %s", fn(f), scpi_val(d, key)); scpi_del(d, key); }
+		const char *x = scpi_val(d, key);
+		if (x) { send(d, "SOUR:%s:IMM %s", fn(f), x); scpi_del(d, key); }
 	}
 	if (autoclear) send(d, "OUTP ON"); /* auto-clear: the output is on for the readings only */
 	d->reg[1][0] = 0;
@@ -758,8 +761,7 @@ static unsigned events(Dev *d)
 }
 API int Ke24xx_GetSRQ(intptr_t h, unsigned short *x) { SESSION(h); if (x) *x = (events(d) & d->srq) != 0; return 0; }
 API int Ke24xx_Spoll(intptr_t h, int *x) { SESSION(h); if (x) *x = stb24xx(d) | ((events(d) & d->srq) ? 64 : 0); return 0; }
-/* The simulated fixture has no interlock wired, so an enabled interlock reads tripped. */
-API int Ke24xx_QueryInterlockTripped(intptr_t h, unsigned short *x) { SESSION(h); if (x) *x = !strcmp(setting(d, "OFF", "SOUR:INT"), "ON"); return 0; }
+API int Ke24xx_QueryInterlockTripped(intptr_t h, unsigned short *x) { SESSION(h); if (x) *x = tripped(d); return 0; }
 
 API int Ke24xx_Initiate(intptr_t h) { SESSION(h); send(d, "INIT"); return 0; }
 API int Ke24xx_Abort(intptr_t h) { SESSION(h); send(d, "ABOR"); return 0; }

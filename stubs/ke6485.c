@@ -235,6 +235,9 @@ static const Func *func(double f)
 	return &funcs[k];
 }
 
+/* The line cycles in one unit of aperture time: PowerLineCycles, or seconds. */
+static double cycles_per(Dev *d, int unit) { return unit == PowerLineCycles ? 1 : G(d, PowerlineFreq); }
+
 /* What function fn reads for sample k: I = V/R clamped at the source's current limit. */
 static double value(Dev *d, const Func *fn, int k, double *v, int *flags)
 {
@@ -354,7 +357,7 @@ static int special6485(Sess *s, const Attr *a, int set, Val *v)
 	case BufTimestampReset: d->t0 = now(); d->tnext = 0; break;
 	case ApertureTime: { /* the present function's, in line cycles or seconds as ApertureTimeUnits says */
 		int ap = func(G(d, Function))->aperture;
-		double cycles = G(d, ApertureTimeUnits) == PowerLineCycles ? 1 : G(d, PowerlineFreq);
+		double cycles = cycles_per(d, (int)G(d, ApertureTimeUnits));
 		if (set) put(d, ap, v->d * cycles);
 		else v->d = G(d, ap) / cycles;
 		break;
@@ -436,7 +439,7 @@ API int KE6485_ConfigureAutoRangeLimits(intptr_t h, double upper, double lower)
 API int KE6485_ConfigureApertureTimeInfo(intptr_t h, double t, int unit)
 {
 	SESSION(h);
-	return SETS(s, {ApertureTimeUnits, unit}, {func(G(d, Function))->aperture, unit == PowerLineCycles ? t : t * G(d, PowerlineFreq)});
+	return SETS(s, {ApertureTimeUnits, unit}, {func(G(d, Function))->aperture, t * cycles_per(d, unit)});
 }
 API int KE6485_GetApertureTimeInfo(intptr_t h, double *t, int *unit)
 {
