@@ -171,7 +171,7 @@ namespace Dalsatec.Tests
 				k.ConfigureOutputOffMode(K.OffModeZero);
 				k.EnableSourceOutput(true);
 				int n;
-				double[] r = new double[4];
+				double[] r = new double[11];
 				k.Read(K.ReadVoltage | K.ReadCurrent, out n, r);
 				Assert.Equal(1, n);
 				Assert.Equal(new[] { 3, 3 / Load }, new[] { r[0], r[1] });
