@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Runtime.Loader;
 using System.Text;
 using Dalsatec.IVI.NET2;
 using Xunit;
@@ -39,6 +41,18 @@ namespace Dalsatec.Tests
 			return r;
 		}
 
+		// Builds a wrapper from a copy of the library whose driver can't be loaded, then runs the
+		// finalizer of the half-built object: it must not call the driver again and end the process.
+		internal static void ConstructWithoutDriver(string type, params object[] args)
+		{
+			Assembly copy = new AssemblyLoadContext(type).LoadFromAssemblyPath(typeof(KE6485).Assembly.Location);
+			NativeLibrary.SetDllImportResolver(copy, (name, assembly, path) => throw new DllNotFoundException(name));
+			Exception e = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(copy.GetType(type), args));
+			Assert.IsType<DllNotFoundException>(e.InnerException);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+		}
+
 		[Fact]
 		public void Job1_OpensEveryWayAndReconnectFindsTheInstrumentAsLeft()
 		{
@@ -71,6 +85,7 @@ namespace Dalsatec.Tests
 			k.Dispose();
 			e = Assert.Throws<ExternalException>(() => k.WriteInstrData("*RST"));
 			Assert.Equal(unchecked((int)0xBFFF000E), e.ErrorCode);
+			ConstructWithoutDriver("Dalsatec.IVI.NET2.KE6485", "GPIB2::9::INSTR", true, true);
 		}
 	
 		[Fact]

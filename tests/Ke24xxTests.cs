@@ -58,6 +58,7 @@ namespace Dalsatec.Tests
 			e = Assert.Throws<ExternalException>(() => k.WriteInstrData("*RST"));
 			Assert.Equal(unchecked((int)0xBFFF000E), e.ErrorCode);
 			Assert.Equal("Invalid session handle", e.Message);
+			KE6485Tests.ConstructWithoutDriver("Dalsatec.VXIPnP.NET2.Ke24xx", "GPIB1::26::INSTR", true, true);
 		}
 	
 		[Fact]

@@ -37,7 +37,7 @@ namespace Dalsatec.IVI.NET2
 			}
 	    	// The error text is looked up through whatever handle the driver wrote back, even on
 	    	// failure. If this throws, the object has still been allocated, so its finalizer later
-	    	// passes that same handle to close.
+	    	// passes that same handle to close if it is not zero.
 	    	PInvoke.TestForError(_handle, status);
 		}		
 		/// <summary>
@@ -659,8 +659,9 @@ namespace Dalsatec.IVI.NET2
 		{
 			// The _disposed flag makes close run at most once, whichever of Dispose or the
 			// finalizer gets here first. The disposing argument is not consulted, so the finalizer
-			// path also calls into the native driver.
-			if (!_disposed) 
+			// path also calls into the native driver, unless no handle was written: then no session
+			// was opened, and the driver may not even have loaded.
+			if (!_disposed && _handle != IntPtr.Zero) 
 			{
 				// The status returned by close is discarded, so disposal never turns a driver
 				// error into an exception.

@@ -43,7 +43,7 @@ namespace Dalsatec.VXIPnP.NET2
     {
       // TestForError receives whatever init wrote to _handle and uses it for the message lookup.
       // If this throws, the caller never gets the object, but the finalizer still runs for it and
-      // passes that same value to close.
+      // passes that same value to close if it is not zero.
       int status = PInvoke.init(Resource_Name, Convert.ToUInt16(ID_Query), Convert.ToUInt16(Reset_Device), out _handle);
       PInvoke.TestForError(_handle, status);
     }
@@ -1162,8 +1162,9 @@ namespace Dalsatec.VXIPnP.NET2
     /// </summary>
     private void Dispose(bool disposing)
     {
-      // The flag makes repeated Dispose calls close the session only once.
-      if (!_disposed)
+      // The flag makes repeated Dispose calls close the session only once. A zero handle means
+      // init opened no session (or its driver never loaded), so there is nothing to close.
+      if (!_disposed && _handle != IntPtr.Zero)
       {
         // The status from close is not tested, so no exception can escape from Dispose or from the
         // finalizer thread.
