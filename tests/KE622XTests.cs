@@ -79,6 +79,7 @@ namespace Dalsatec.Tests
 			e = Assert.Throws<ExternalException>(() => k.WriteInstrData("*RST"));
 			Assert.Equal(unchecked((int)0xBFFF000E), e.ErrorCode);
 			Assert.StartsWith("Invalid session handle", e.Message);
+			KE6485Tests.ConstructWithoutDriver("Dalsatec.IVI.NET.KE622X", "GPIB0::14::INSTR", true, true);
 		}
 	
 

@@ -1087,11 +1087,12 @@ namespace Dalsatec.IVI.NET
 		/// must be released from the finalizer as well. The status from close is ignored, so
 		/// disposing never throws for a driver error. The _disposed flag makes a second Dispose or
 		/// a later finalizer call a no-op. A finalizer also runs for an instance whose constructor
-		/// threw, and close then receives whatever handle the driver wrote into _handle.
+		/// threw; a zero handle means init opened no session (or its driver never loaded), so
+		/// close is not called.
 		/// </summary>
 		private void Dispose(bool disposing)
 		{
-			if (!_disposed)
+			if (!_disposed && _handle != System.IntPtr.Zero)
 			{
 				// Free unmanaged instance resources
 				PInvoke.close(_handle);
