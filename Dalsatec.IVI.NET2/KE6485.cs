@@ -668,7 +668,7 @@ namespace Dalsatec.IVI.NET2
 				PInvoke.close(_handle);
 				// Later calls on this object pass a zero handle to the driver. No method checks
 				// _disposed before calling out.
-				_handle = (IntPtr)0;
+				_handle = IntPtr.Zero;
 			}
 			_disposed = true;
 		}
@@ -1027,17 +1027,17 @@ namespace Dalsatec.IVI.NET2
                 // The first call passes a zero buffer size and no buffer. Under the IVI-C
                 // size-query convention, the return value is the number of characters the
                 // description needs. The primaryErr written by this call is not used.
-                int k = GetError(handle, out primaryErr, 0, null);
+                int size = GetError(handle, out primaryErr, 0, null);
                 StringBuilder sb = new StringBuilder();
                 // A negative size query means the description could not be read. The exception is
                 // then thrown with an empty message but still carries the original code.
-                if (k >= 0)
+                if (size >= 0)
                 {
                     // The buffer is sized to exactly the reported count, and the same count is
                     // passed as the buffer size, so the driver is told it may write no more than
                     // that.
-                    sb.Capacity = k;
-                    GetError(handle, out primaryErr, k, sb);
+                    sb.Capacity = size;
+                    GetError(handle, out primaryErr, size, sb);
                 }
                 // The exception's ErrorCode is the status that failed, not primaryErr, so it
                 // matches what the wrapped call returned.
@@ -1057,4 +1057,4 @@ namespace Dalsatec.IVI.NET2
 		bool _disposed = false;
 		#endregion
 	}
-}// namespace Dalsatec
+}// namespace Dalsatec.IVI.NET2
