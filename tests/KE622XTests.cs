@@ -36,7 +36,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job1_OpensEveryWayAndReconnectFindsTheInstrumentAsLeft()
+		public void OpensEveryWayAndReconnectFindsTheInstrumentAsLeft()
 		{
 			const string name = "GPIB0::12::INSTR";
 			using (KE622X k = new KE622X(name, true, true))
@@ -62,7 +62,7 @@ namespace Dalsatec.Tests
 		[InlineData("GPIB0::99::INSTR")]
 		[InlineData("COM1")]
 		[InlineData("USB0::0x05E6::INSTR")]
-		public void Job1_ABadResourceNameThrowsTheDriversTextAndCode(string name)
+		public void ABadResourceNameThrowsTheDriversTextAndCode(string name)
 		{
 			ExternalException e = Assert.Throws<ExternalException>(() => new KE622X(name, true, true));
 			Assert.Equal(unchecked((int)0xBFFF0011), e.ErrorCode);
@@ -70,7 +70,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job1_AnUnknownOptionOrACallAfterDisposeThrows()
+		public void AnUnknownOptionOrACallAfterDisposeThrows()
 		{
 			ExternalException e = Assert.Throws<ExternalException>(() => new KE622X("GPIB0::13", true, true, "Cache=true, Speed=1"));
 			Assert.Equal("Unknown option name in the option string: Speed", e.Message);
@@ -84,7 +84,7 @@ namespace Dalsatec.Tests
 	
 
 		[Fact]
-		public void Job2_TheConfiguredCurrentDrivesTheLoadUpToTheCompliance()
+		public void TheConfiguredCurrentDrivesTheLoadUpToTheCompliance()
 		{
 			using (KE622X k = Open(1))
 			{
@@ -128,7 +128,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job3_SweepsStepLinearlyLogarithmicallyOrByTheList()
+		public void SweepsStepLinearlyLogarithmicallyOrByTheList()
 		{
 			using (KE622X k = Open(2))
 			{
@@ -154,7 +154,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job4_WaveformsAreSampledAtTheSampleInterval()
+		public void WaveformsAreSampledAtTheSampleInterval()
 		{
 			using (KE622X k = Open(3))
 			{
@@ -175,7 +175,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job5_DeltaModesComputeFromTheirCurrentsAndTheLoad()
+		public void DeltaModesComputeFromTheirCurrentsAndTheLoad()
 		{
 			using (KE622X k = Open(4))
 			{
@@ -199,7 +199,7 @@ namespace Dalsatec.Tests
 		}
 	
 		[Fact]
-		public void Job6_MeasurementSetUpShapesTheReadings()
+		public void MeasurementSetUpShapesTheReadings()
 		{
 			using (KE622X k = Open(5))
 			{
@@ -255,7 +255,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job7_ReadingsNeedAnInitiateAndATriggerThatCame()
+		public void ReadingsNeedAnInitiateAndATriggerThatCame()
 		{
 			using (KE622X k = Open(6))
 			{
@@ -299,7 +299,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job8_StatisticsAndTheComplianceTestFollowTheReadings()
+		public void StatisticsAndTheComplianceTestFollowTheReadings()
 		{
 			using (KE622X k = Open(7))
 			{
@@ -330,7 +330,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job9_TheBufferKeepsTheReadingsItWasFed()
+		public void TheBufferKeepsTheReadingsItWasFed()
 		{
 			using (KE622X k = Open(8))
 			{
@@ -359,7 +359,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job10_SetupsAreSavedRecalledAndChosenForPowerOn()
+		public void SetupsAreSavedRecalledAndChosenForPowerOn()
 		{
 			using (KE622X k = Open(9))
 			{
@@ -383,7 +383,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job11_ServiceRequestsFollowTheConfiguredEvents()
+		public void ServiceRequestsFollowTheConfiguredEvents()
 		{
 			using (KE622X k = Open(10))
 			{
@@ -427,7 +427,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job12_UtilityCallsReportAndReset()
+		public void UtilityCallsReportAndReset()
 		{
 			using (KE622X k = Open(11, "RecordCoercions=true,InterchangeCheck=true"))
 			{
@@ -475,7 +475,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job13_RawIoReachesTheSourceAndTheNanovoltmeterBehindIt()
+		public void RawIoReachesTheSourceAndTheNanovoltmeterBehindIt()
 		{
 			using (KE622X k = Open(12))
 			{
@@ -497,7 +497,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job14_AttributesOfEveryTypeAndTheirErrors()
+		public void AttributesOfEveryTypeAndTheirErrors()
 		{
 			using (KE622X k = Open(13))
 			{

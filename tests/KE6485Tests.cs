@@ -54,7 +54,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job1_OpensEveryWayAndReconnectFindsTheInstrumentAsLeft()
+		public void OpensEveryWayAndReconnectFindsTheInstrumentAsLeft()
 		{
 			const string name = "TCPIP0::picoammeter::INSTR";
 			using (KE6485 k = new KE6485(name, true, true))
@@ -74,7 +74,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job1_BadNamesAndCallsAfterDisposeThrowTheDriversTextAndCode()
+		public void BadNamesAndCallsAfterDisposeThrowTheDriversTextAndCode()
 		{
 			ExternalException e = Assert.Throws<ExternalException>(() => new KE6485("ASRL::INSTR", true));
 			Assert.Equal(unchecked((int)0xBFFF0011), e.ErrorCode);
@@ -89,7 +89,7 @@ namespace Dalsatec.Tests
 		}
 	
 		[Fact]
-		public void Job2_EachFunctionMeasuresTheLoad()
+		public void EachFunctionMeasuresTheLoad()
 		{
 			using (KE6485 k = Open(1, 10))
 			{
@@ -146,7 +146,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job3_TheTriggerModelIsStored()
+		public void TheTriggerModelIsStored()
 		{
 			using (KE6485 k = Open(2, 10))
 			{
@@ -170,7 +170,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job4_ReadingsAreTheCurrentThroughTheLoad()
+		public void ReadingsAreTheCurrentThroughTheLoad()
 		{
 			using (KE6485 k = Open(3, 20))
 			{
@@ -208,7 +208,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job5_ProcessingRunsFilterMedianRelativeMathLimitsInOrder()
+		public void ProcessingRunsFilterMedianRelativeMathLimitsInOrder()
 		{
 			using (KE6485 k = Open(4, 10))
 			{
@@ -252,7 +252,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job6_TheVoltageSourceDrivesTheLoadWhileItIsOn()
+		public void TheVoltageSourceDrivesTheLoadWhileItIsOn()
 		{
 			using (KE6485 k = Open(5, 10))
 			{
@@ -282,7 +282,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job7_TheBufferKeepsTheReadingsItWasFed()
+		public void TheBufferKeepsTheReadingsItWasFed()
 		{
 			using (KE6485 k = Open(6, 10))
 			{
@@ -308,7 +308,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job8_SetupsAreSavedRecalledAndChosenForPowerOn()
+		public void SetupsAreSavedRecalledAndChosenForPowerOn()
 		{
 			using (KE6485 k = Open(7, 10))
 			{
@@ -326,7 +326,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job9_ServiceRequestsAndTheDigitalOutput()
+		public void ServiceRequestsAndTheDigitalOutput()
 		{
 			using (KE6485 k = Open(8, 10))
 			{
@@ -356,7 +356,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job10_UtilityCallsReportAndReset()
+		public void UtilityCallsReportAndReset()
 		{
 			using (KE6485 k = Open(9, 10, "RecordCoercions=1"))
 			{
@@ -390,7 +390,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job11_RawIoAnswersQueriesAndFreshReadings()
+		public void RawIoAnswersQueriesAndFreshReadings()
 		{
 			using (KE6485 k = Open(10, 30))
 			{
@@ -402,7 +402,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job12_AttributesOfEveryTypeAndTheirErrors()
+		public void AttributesOfEveryTypeAndTheirErrors()
 		{
 			using (KE6485 k = Open(11, 10))
 			{

@@ -35,7 +35,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job1_OpensAndAnotherSessionFindsTheInstrumentAsLeft()
+		public void OpensAndAnotherSessionFindsTheInstrumentAsLeft()
 		{
 			const string name = "GPIB1::24::INSTR";
 			using (Ke24xx k = new Ke24xx(name, true, true))
@@ -48,7 +48,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job1_BadNamesAndCallsAfterDisposeThrowTheTextOfErrorMessage()
+		public void BadNamesAndCallsAfterDisposeThrowTheTextOfErrorMessage()
 		{
 			ExternalException e = Assert.Throws<ExternalException>(() => new Ke24xx("GPIB1::31::INSTR", true, true));
 			Assert.Equal(unchecked((int)0xBFFF0011), e.ErrorCode);
@@ -62,7 +62,7 @@ namespace Dalsatec.Tests
 		}
 	
 		[Fact]
-		public void Job2_SinglePointsThroughTheLoadUpToTheCompliance()
+		public void SinglePointsThroughTheLoadUpToTheCompliance()
 		{
 			using (Ke24xx k = Open(2))
 			{
@@ -90,7 +90,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job3_SweepsGoLinearOrLogUpOrDown()
+		public void SweepsGoLinearOrLogUpOrDown()
 		{
 			using (Ke24xx k = Open(3))
 			{
@@ -114,7 +114,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job4_ListsAndMemoryPointsSourceTheirValues()
+		public void ListsAndMemoryPointsSourceTheirValues()
 		{
 			using (Ke24xx k = Open(4))
 			{
@@ -159,7 +159,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job5_SourceSetUpReachesTheInstrumentAndTheReadings()
+		public void SourceSetUpReachesTheInstrumentAndTheReadings()
 		{
 			using (Ke24xx k = Open(5))
 			{
@@ -239,7 +239,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job6_SenseSetUpAndItsRules()
+		public void SenseSetUpAndItsRules()
 		{
 			using (Ke24xx k = Open(6))
 			{
@@ -265,7 +265,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job7_TheTriggerModelDecidesTheReadings()
+		public void TheTriggerModelDecidesTheReadings()
 		{
 			using (Ke24xx k = Open(7))
 			{
@@ -290,7 +290,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job8_TheBufferKeepsWhatItWasFed()
+		public void TheBufferKeepsWhatItWasFed()
 		{
 			using (Ke24xx k = Open(8))
 			{
@@ -316,7 +316,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job9_DigitalOutputAndTheContactCheck()
+		public void DigitalOutputAndTheContactCheck()
 		{
 			using (Ke24xx k = Open(9))
 			{
@@ -340,7 +340,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job10_FrontPanelAndSystemSettings()
+		public void FrontPanelAndSystemSettings()
 		{
 			using (Ke24xx k = Open(10))
 			{
@@ -375,7 +375,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job11_StatusRegistersFollowWhatHappened()
+		public void StatusRegistersFollowWhatHappened()
 		{
 			using (Ke24xx k = Open(11))
 			{
@@ -434,7 +434,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job12_UtilityCallsReportTheInstrumentsErrors()
+		public void UtilityCallsReportTheInstrumentsErrors()
 		{
 			using (Ke24xx k = Open(12))
 			{
@@ -465,7 +465,7 @@ namespace Dalsatec.Tests
 		}
 
 		[Fact]
-		public void Job13_RawIoShowsWhatTheCallsSetAndReadsFresh()
+		public void RawIoShowsWhatTheCallsSetAndReadsFresh()
 		{
 			using (Ke24xx k = Open(13))
 			{
