@@ -424,9 +424,9 @@ namespace Dalsatec.IVI.NET
 		/// Reached only when Dispose was never called; otherwise GC.SuppressFinalize removes the
 		/// instance from finalization.
 		/// </summary>
-		~ KE622X()
+		~KE622X()
 		{
-			Dispose( false);
+			Dispose(false);
 		}
 
 		/// <summary>
